@@ -1,5 +1,5 @@
 using Com.LuisPedroFonseca.ProCamera2D;
-using Madlib;
+using Braridex;
 using Rewired;
 using UnityEngine;
 using UnityEngine.UI;

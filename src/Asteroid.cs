@@ -469,7 +469,7 @@ public class Asteroid : EntityBase, IDamageable
         // Ice asteroids always play the ice hit clip, even on the hit that breaks them.
         if (IsReflective)
         {
-            AudioHandler.PlayClipAt(IceHitClip, transform.position, true, "Sfx", loop: false, priority: 0.5f);
+            AudioHandler.PlayClipAt(IceHitClip, transform.position, true, "Sfx", loop: false, volume: 0.5f);
         }
         else if (Health <= 0)
         {

@@ -32,7 +32,7 @@ public class BackgroundMatrixSystem : MonoBehaviour {
 
     private EnvironmentScriptableObject _findCurrentEnvironment()
     {
-        if (Game.instance.CurrentEnvironment == Enums.Environments.Random)
+        if (Game.instance.CurrentEnvironment == Game.Environment.Random)
         {
             // The int overload excludes the upper bound, so any index in the list can be picked.
             var randomEnvironmentIndex = Random.Range(0, Environments.Count);

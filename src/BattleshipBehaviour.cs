@@ -1,5 +1,5 @@
 using System.Collections;
-using Madlib;
+using Braridex;
 using UnityEngine;
 
 /// <summary>

@@ -2,8 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Madlib;
-using Madlib.Helpers;
+using Braridex;
+using Braridex.Helpers;
 
 /// <summary>
 /// Runs survival waves. Each wave spawns bots, waits until all are destroyed, and every fourth wave

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Madlib;
+using Braridex;
 using UnityEngine;
 
 public class CollisionHandler : MonoBehaviour

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using Madlib;
+using Braridex;
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
@@ -123,7 +123,7 @@ public class CountdownCanvas : MonoBehaviour
 
         // set the number to visible, make it to some really big size and play the sound.
         text.SetActive(true);
-        AudioHandler.PlayClip(CountdownTimerClip, flow: "Sfx");
+        AudioHandler.PlayClip(CountdownTimerClip, audioGroup: "Sfx");
         ResizeRectTransform(text, 20, 300, 1.4f);
 
         // tween this countdown number UP
@@ -152,7 +152,7 @@ public class CountdownCanvas : MonoBehaviour
     {
         Text textObj = FightText.GetComponent<Text>();
 
-        AudioHandler.PlayClip(FightClip, flow: "Sfx");
+        AudioHandler.PlayClip(FightClip, audioGroup: "Sfx");
         
         // Set all maps to gameplay since we are starting
         _rewiredInputMapsService.SetAllMapsToGameplay();
@@ -245,7 +245,7 @@ public class CountdownCanvas : MonoBehaviour
         ResizeRectTransform(GameModeTitle, 250, 400, 2.2f);
         gameModeColRT.DOAnchorPosY(20f, 2f, true).SetEase(Ease.InOutBack);
 
-        AudioHandler.PlayClip(GameModeSwoopClip, flow: "Sfx");
+        AudioHandler.PlayClip(GameModeSwoopClip, audioGroup: "Sfx");
         _playGameModeVoiceover();
     }
 

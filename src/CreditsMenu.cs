@@ -7,7 +7,7 @@ public class CreditsMenu : MonoBehaviour {
 	void Update()
 	{
 		// Escape from any Rewired player presses the back button, which is found by child name.
-		foreach (Player player in ReInput.players.Players)
+		foreach (Rewired.Player player in ReInput.players.Players)
 		{
 			if (player.GetButtonDown("Escape"))
 			{

@@ -21,7 +21,7 @@ public class CriticalBehaviour : MonoBehaviour
     private Vector2 _currentVector;
     private IEnumerator _getInputCoroutine;
     private MeleeFireballBehaviour _meleeFireballBehaviour;
-    private Player _playerInput;
+    private Rewired.Player _playerInput;
     private Rigidbody2D _rigidbody;
     private ShipBehaviour _shipBehaviour;
     private ShipBodyBehaviour _shipBodyBehaviour;

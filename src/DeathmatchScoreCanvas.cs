@@ -1,5 +1,5 @@
 using DG.Tweening;
-using Madlib;
+using Braridex;
 using System;
 using System.Collections;
 using System.Collections.Generic;

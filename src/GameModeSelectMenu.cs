@@ -29,8 +29,8 @@ public class GameModeSelectMenu : MonoBehaviour {
 		// Escape from any player returns to player select.
 		foreach (Rewired.Player player in ReInput.players.Players) {
 			if (player.GetButtonDown("Escape")) {
-				Helpers.UI.Show(PlayerSelectMenu);
-				Helpers.UI.Hide(gameObject);
+				Braridex.Helpers.UI.Show(PlayerSelectMenu);
+				Braridex.Helpers.UI.Hide(gameObject);
 			}
 		}
 	}

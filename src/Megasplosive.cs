@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Madlib;
+using Braridex;
 using DG.Tweening;
 
 [RequireComponent (typeof(MegasplosiveEffect))]

@@ -22,7 +22,7 @@ public class MeleeController : MonoBehaviour {
     private ShieldBehaviour _shieldBehaviour;
     private ShipBodyBehaviour _shipBodyBehaviour;
     private ShipBehaviour _shipBehaviour;
-    private Player _playerInput;
+    private Rewired.Player _playerInput;
 
     private Vector2 _currentVector;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Com.LuisPedroFonseca.ProCamera2D;
-using Madlib;
+using Braridex;
 using Rewired;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -14,7 +14,7 @@ public class MissileController : MonoBehaviour {
     private IEnumerator _flashPhaseOneCoroutine;
     private IEnumerator _flashPhaseTwoCoroutine;
     private IEnumerator _whenButtonHeldCoroutine;
-    private Player _playerInput;
+    private Rewired.Player _playerInput;
     private bool _canFireMissile;
     private ParticleSystem _chargingParticleSystem;
     private ParticleSystem _chargedParticleSystem;

@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
 using DG.Tweening;
-using Madlib;
-using Madlib.Helpers;
+using Braridex;
+using Braridex.Helpers;
 using Rewired;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Madlib;
-using Madlib.Helpers;
+using Braridex;
+using Braridex.Helpers;
 using Rewired;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,9 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Dorrovex.Systems;
-using Madlib;
-using Madlib.Helpers;
+using Braridex;
+using Braridex.Helpers;
 using UnityEngine;
 using DG.Tweening;
 

@@ -85,6 +85,7 @@ public class ProgressCanvas : MonoBehaviour {
     }
 
     private void _showProgress() {
+        ProgressWindow.SetActive( true );
     }
 
     private void _updateUnlockTextBoxes( KeyValuePair<string, int> currentUnlock ) {

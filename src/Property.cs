@@ -7,7 +7,7 @@ public class Property {
 
   public enum ActivationRule { ACTIVE_IF_GREATER_THAN, ACTIVE_IF_LESS_THAN, ACTIVE_IF_EQUALS_TO }
 
-  public Property(string name, ActivationRule activationRule, int activationValue, int initialValue) {
+  public Property(string name, ActivationRule activationRule, int activationValue, int initialValue = 0) {
     this.name = name;
     this.activationRule = activationRule;
     this.activationValue = activationValue;

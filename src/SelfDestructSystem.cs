@@ -1,4 +1,4 @@
-using Madlib;
+using Braridex;
 using UnityEngine;
 
 public class SelfDestructSystem : MonoBehaviour {

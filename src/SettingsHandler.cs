@@ -45,6 +45,7 @@ public class SettingsHandler : MonoBehaviour
 
   private void Update ()
   {
+    _adjustQualityDueToFPS();
   }
 
   /// <summary>

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Com.LuisPedroFonseca.ProCamera2D;
-using Madlib;
+using Braridex;
 
 /// <summary>
 /// State for one ship, player or bot. ShipBodyBehaviour reads these flags to decide whether a hit

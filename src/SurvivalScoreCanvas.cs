@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using Madlib;
+using Braridex;
 
 /// <summary>
 /// Builds the end-of-game score screen from SurvivalGameFinishedEvent: score, high score,

@@ -1,6 +1,5 @@
 using System.Collections;
-using Dorrovex.Systems;
-using Madlib;
+using Braridex;
 using UnityEngine;
 using DG.Tweening;
 

@@ -1,0 +1,5 @@
+public interface IDamageable
+{
+  void ApplyDamage(int damage);
+  void DamageableDestroyed();
+}
