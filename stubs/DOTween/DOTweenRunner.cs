@@ -1,7 +1,8 @@
 // Stand-in for DOTween (DG.Tweening): the per-frame driver that DOTween keeps on a hidden
 // DontDestroyOnLoad GameObject. It is made lazily by the first tween (again after a reset or when
 // destroyed) and advances the running tweens in its Update, in scaled time, or in unscaled time
-// for SetUpdate(true) tweens. EngineHost.Resetting forgets every tween.
+// for SetUpdate(true) tweens. As in DOTween's safe mode, a tween whose getter, setter or callback
+// throws is killed without a word. EngineHost.Resetting forgets every tween.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -29,7 +30,16 @@ namespace DG.Tweening
         {
             foreach (var tween in Running.ToArray())
                 if (!tween.Done && !tween.InSequence)
-                    tween.Advance(tween.Unscaled ? Time.unscaledDeltaTime : Time.deltaTime);
+                {
+                    try
+                    {
+                        tween.Advance(tween.Unscaled ? Time.unscaledDeltaTime : Time.deltaTime);
+                    }
+                    catch (System.Exception)
+                    {
+                        tween.Done = true;
+                    }
+                }
             Running.RemoveAll(tween => tween.Done || tween.InSequence);
         }
     }
