@@ -24,16 +24,20 @@ namespace Example
                 return 2;
             }
 
-            for (int n = (int)Math.Ceiling(o.Seconds / EngineHost.FrameDuration - 1e-4); n > 0; n--)
-            {
-                script?.Apply(Time.unscaledTime);
-                if (o.Autopilot) Autopilot.Step();
-                EngineHost.Step();
-            }
-
+            Run(o.Seconds, script, o.Autopilot);
             Summary.Print(Console.Out);
             PlayerPrefs.Save();
             return 0;
+        }
+
+        public static void Run(float seconds, InputScript script, bool autopilot)
+        {
+            for (int n = (int)Math.Ceiling(seconds / EngineHost.FrameDuration - 1e-4); n > 0; n--)
+            {
+                script?.Apply(Time.unscaledTime);
+                if (autopilot) Autopilot.Step();
+                EngineHost.Step();
+            }
         }
     }
 }
