@@ -129,13 +129,20 @@ public class HazardRulesTests : HazardTest
         stray.transform.position = new Vector3(200f, 0f, 0f);
         inside.transform.position = new Vector3(150f, 0f, 0f);
         int pool = system.CurrentAsteroidHealthPool;
-        RunUntil(() => stray ? null : system, 1.1f);
+        RunUntil(() => stray.gameObject.activeSelf ? null : system, 1.1f);
 
         Assert.True(inside.gameObject.activeSelf);
         Assert.Equal(pool - stray.GetStartingHealth(), system.CurrentAsteroidHealthPool);
         Assert.Equal(FieldHealth(), system.CurrentAsteroidHealthPool);
-        RunUntil(() => system.CurrentAsteroidHealthPool >= 36 ? system : null, 2.1f);
-        var added = Field().Except(field).ToList();
+        // The refill's asteroids, new or taken back from the pool, appear in one frame.
+        var last = new Dictionary<Asteroid, Vector3>();
+        var added = new List<Asteroid>();
+        RunUntil(() => {
+            var now = Field();
+            added = now.Where(a => !last.ContainsKey(a) || Vector2.Distance(last[a], a.transform.position) > 5f).ToList();
+            last = now.ToDictionary(a => a, a => a.transform.position);
+            return system.CurrentAsteroidHealthPool >= 36 ? system : null;
+        }, 2.1f);
         Assert.NotEmpty(added);
         Assert.All(added, a => Assert.True(Math.Abs(Math.Abs(a.transform.position.x) - 160f) < 1f
             || Math.Abs(Math.Abs(a.transform.position.y) - 107.5f) < 1f));
@@ -150,7 +157,13 @@ public class HazardRulesTests : HazardTest
         var bar = RunUntil(() => bars.FirstOrDefault(b => b.color.a > 0f), 50f);
         float first = Time.time;
         Assert.InRange(first, 15f, 49.3f);
-        Run(2.5f);
+        // Each asteroid's momentum as it enters the field: a pooled one keeps the drift of its last use.
+        var entered = new Dictionary<Asteroid, Vector2>();
+        for (; Time.time < first + 2.5f; Run(EngineHost.FrameDuration)) {
+            foreach (var a in Field().Where(a => !entered.ContainsKey(a))) {
+                entered[a] = Momentum(a);
+            }
+        }
 
         Assert.Equal(1f, bar.color.a);
         var laid = Field().Where(a => Math.Abs(a.transform.position.x) > 200f || Math.Abs(a.transform.position.y) > 130f).ToList();
@@ -158,7 +171,9 @@ public class HazardRulesTests : HazardTest
         var side = Array.IndexOf(bars, bar);
         Func<Vector3, bool> beyondItsEdge = new Func<Vector3, bool>[] { p => p.y > 67.5f, p => p.x > 120f, p => p.y < -67.5f, p => p.x < -120f }[side];
         Assert.All(laid, a => Assert.True(beyondItsEdge(a.transform.position)));
-        Assert.All(laid, a => Assert.Equal(Vector2.zero, a.GetComponent<Rigidbody2D>().velocity));
+        // Not thrown yet: bumping into each other only trades momentum within the line.
+        var change = laid.Aggregate(Vector2.zero, (sum, a) => sum + Momentum(a) - entered[a]);
+        Assert.InRange(change.magnitude, 0f, 0.1f);
         Run(0.6f);
         Assert.All(laid, a => Assert.True(Dot(a.GetComponent<Rigidbody2D>().velocity, -a.transform.position) > 0f));
         Run(2.1f);
@@ -177,7 +192,7 @@ public class HazardRulesTests : HazardTest
         var shots = new List<float>();
         var flying = new HashSet<WarshipProjectile>();
         while (Time.time < appeared + 140f) {
-            Run(0.5f);
+            Run(EngineHost.FrameDuration);
             var now = UnityEngine.Object.FindObjectsOfType<WarshipProjectile>();
             shots.AddRange(now.Where(p => !flying.Contains(p)).Select(p => Time.time - appeared));
             flying = new HashSet<WarshipProjectile>(now);
@@ -383,6 +398,8 @@ public class HazardRulesTests : HazardTest
         Assert.Single(Assets.Environments, e => GameObject.Find(e.EnvironmentName + " Objects(Clone)") != null);
         Assert.True(Find<CloudParticlesConfig>().LitCloud.activeSelf);
     }
+
+    private static Vector2 Momentum(Asteroid asteroid) => asteroid.GetComponent<Rigidbody2D>().velocity * asteroid.GetComponent<Rigidbody2D>().mass;
 
     /// <summary>
     /// Breaks an asteroid with one blow and returns the new asteroids of the field.

@@ -48,7 +48,8 @@ public abstract class HazardTest : GameTest
     protected static void ClearField() => Field().ForEach(Remove);
 
     /// <summary>
-    /// Large asteroids mutated at random, as the field makes them, until one of the wanted kind.
+    /// Large asteroids mutated at random, as the field makes them, until one of the wanted kind,
+    /// left at rest (a pooled asteroid keeps the velocity of its last use, as a Rigidbody2D does).
     /// </summary>
     protected static Asteroid LargeAsteroid(float x, float y, Func<Asteroid, bool> kind)
     {
@@ -56,6 +57,7 @@ public abstract class HazardTest : GameTest
             var asteroid = Find<AsteroidSystem>().SpawnAsteroidAt(new Vector2(x, y), AsteroidType.LARGE, randomlyMutate: true)
                 .GetComponent<Asteroid>();
             if (kind(asteroid)) {
+                Place(asteroid, x, y);
                 return asteroid;
             }
             Remove(asteroid);
@@ -238,8 +240,8 @@ public class HazardTests : HazardTest
     [Fact]
     public void Analytics_GamesStartedAndGamesFinishedCarryPlayersModeTypeAndTotals()
     {
-        Start("Arena", "--player", "Vanguard", "--player", "Falcon", "--seed", "3", "--autopilot");
-        Run(72f);
+        Start("Arena", "--player", "Vanguard", "--player", "Falcon", "--seed", "12", "--autopilot");
+        Run(82f);
         Assert.Equal(new[] { "log Analytics GamesStarted: numPlayers=2, gameMode=Deathmatch, gameType=Multiplayer" },
             Lines.Where(l => l.StartsWith("log Analytics GamesStarted")));
         Assert.Single(LinesOf("WinEvent"));

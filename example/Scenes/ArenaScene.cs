@@ -42,15 +42,15 @@ namespace Example
             var scoring = Go("Scoring System");
             scoring.AddComponent<DeathmatchScoringSystem>();
             scoring.AddComponent<SurvivalScoringSystem>();
-            var spawning = Clips(Go("PlayerSpawningSystem").AddComponent<PlayerSpawningSystem>());
-            spawning.ShipPrefab = prefabs.Ship;
-
             var asteroids = Go("AsteroidSystem").AddComponent<AsteroidSystem>();
             asteroids.AsteroidPrefab = prefabs.Asteroid;
             asteroids.AsteroidContainer = Go("Asteroids");
             (asteroids.MaxAsteroidHealthPool2Player, asteroids.MaxAsteroidHealthPool3Player, asteroids.MaxAsteroidHealthPool4Player) = (36, 44, 52);
             var storms = Clips(Go("AsteroidStormSystem").AddComponent<AsteroidStormSystem>());
             storms.AsteroidSystem = asteroids;
+            // Before the players' spawning, which fills the field: the asteroid pool is made in Start.
+            var spawning = Clips(Go("PlayerSpawningSystem").AddComponent<PlayerSpawningSystem>());
+            spawning.ShipPrefab = prefabs.Ship;
 
             Go("WarshipSpawningSystem").AddComponent<WarshipSpawningSystem>().WarshipPrefab = prefabs.Warship;
             var boundary = Go("BoundarySystem").AddComponent<BoundarySystem>();

@@ -1,6 +1,7 @@
 // Stand-in for Unity (UnityEngine): ParticleSystem, no particles: Play/Stop and start values kept;
 // with collision messages on, a playing system sends OnParticleCollision(its GameObject) once per
-// play to each object whose collider lies within startSpeed x time since Play (up to startLifetime).
+// play to each object whose collider lies within startSpeed x time since Play (up to startLifetime),
+// from the first physics step after Play on.
 using System;
 using System.Collections.Generic;
 
@@ -47,6 +48,7 @@ namespace UnityEngine
             {
                 if (!ps.isPlaying || !ps._sendCollisionMessages || !ps.gameObject.activeInHierarchy) continue;
                 float reach = ps.startSpeed * (float)Math.Min(Time.timeDouble - ps._playTime, ps.startLifetime);
+                if (reach <= 0) continue;
                 Vector2 center = ps.transform.position;
                 foreach (var s in shapes)
                 {
