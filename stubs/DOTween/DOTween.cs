@@ -21,12 +21,7 @@ namespace DG.Tweening
         public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration) =>
             Tweener.Create(null, () => startValue, setter, endValue, duration, Lerp.OfFloat);
 
-        public static Sequence Sequence()
-        {
-            var sequence = new Sequence();
-            DOTweenRunner.Add(sequence);
-            return sequence;
-        }
+        public static Sequence Sequence() => new Sequence();
     }
 
     public static class DOVirtual

@@ -63,12 +63,7 @@ namespace DG.Tweening
                 x => target.anchoredPosition = Lerp.Snap(x, snapping), (Vector3)punch, duration, Oscillate(vibrato));
 
         public static Tweener DOFade(this Graphic target, float endValue, float duration) =>
-            Tweener.Create(target, () => target.color.a, a =>
-            {
-                var c = target.color;
-                c.a = a;
-                target.color = c;
-            }, endValue, duration, Lerp.OfFloat);
+            Fade(target, () => target.color, c => target.color = c, endValue, duration);
 
         public static Tweener DOColor(this Graphic target, Color endValue, float duration) =>
             Tweener.Create(target, () => target.color, x => target.color = x, endValue, duration, Lerp.OfColor);
@@ -79,17 +74,20 @@ namespace DG.Tweening
                 (start, end, p) => p >= 1f ? end : end.Substring(0, (int)(end.Length * p)));
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration) =>
-            Tweener.Create(target, () => target.color.a, a =>
-            {
-                var c = target.color;
-                c.a = a;
-                target.color = c;
-            }, endValue, duration, Lerp.OfFloat);
+            Fade(target, () => target.color, c => target.color = c, endValue, duration);
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
             Tweener.Create(target, () => target.alpha, a => target.alpha = a, endValue, duration, Lerp.OfFloat);
 
-        // start + amplitude * (sin(a), sin(2a), sin(a)) * (1 - p), with a = p * vibrato * pi: zero at both ends.
+        static Tweener Fade(UnityEngine.Object target, Func<Color> getColor, Action<Color> setColor, float endValue,
+            float duration) =>
+            Tweener.Create(target, () => getColor().a, a =>
+            {
+                var c = getColor();
+                c.a = a;
+                setColor(c);
+            }, endValue, duration, Lerp.OfFloat);
+
         static Func<Vector3, Vector3, float, Vector3> Oscillate(int vibrato) => (start, amplitude, p) =>
         {
             double a = p * vibrato * Math.PI;

@@ -28,6 +28,8 @@ namespace DG.Tweening
         internal TweenCallback OnUpdateCallback;
         internal TweenCallback OnCompleteCallback;
 
+        internal Tween() => DOTweenRunner.Add(this);
+
         internal virtual bool Dead => false;
 
         // Runs dt seconds past the delay; returns the time left over once complete, or -1 while running.
@@ -108,16 +110,10 @@ namespace DG.Tweening
                 endValue = getter();
                 setter(start);
             };
-            DOTweenRunner.Add(tween);
             return tween;
         }
 
-        internal static Tweener Interval(float delay)
-        {
-            var tween = new Tweener { Delay = delay };
-            DOTweenRunner.Add(tween);
-            return tween;
-        }
+        internal static Tweener Interval(float delay) => new Tweener { Delay = delay };
     }
 
     public sealed class Sequence : Tween

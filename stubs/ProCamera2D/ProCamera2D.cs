@@ -1,9 +1,8 @@
 // Stand-in for ProCamera2D (Com.LuisPedroFonseca.ProCamera2D): the camera rig. Each LateUpdate it
 // frames the ProCamera2DNumericBoundaries rectangle (when one exists) on Camera.main: the camera
 // goes to the rectangle's centre with the orthographic size that shows all of it at the camera's
-// aspect. Camera targets are only kept as a list; they do not move the camera.
+// aspect. Camera targets are accepted; they do not move the camera.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Com.LuisPedroFonseca.ProCamera2D
@@ -12,14 +11,13 @@ namespace Com.LuisPedroFonseca.ProCamera2D
     {
         static ProCamera2D _instance;
         ProCamera2DNumericBoundaries _boundaries;
-        readonly List<Transform> _targets = new List<Transform>();
 
         public static ProCamera2D Instance => _instance != null ? _instance : _instance = FindObjectOfType<ProCamera2D>();
 
         public void AddCameraTarget(Transform targetTransform, float targetInfluenceH = 1f, float targetInfluenceV = 1f,
-            float duration = 0f, Vector2 targetOffset = default) => _targets.Add(targetTransform);
+            float duration = 0f, Vector2 targetOffset = default) { }
 
-        public void RemoveCameraTarget(Transform targetTransform, float duration = 0f) => _targets.Remove(targetTransform);
+        public void RemoveCameraTarget(Transform targetTransform, float duration = 0f) { }
 
         void LateUpdate()
         {

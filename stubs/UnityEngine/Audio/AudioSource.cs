@@ -18,19 +18,17 @@ namespace UnityEngine
         [field: SerializeField] public float spatialBlend { get; set; }
         [field: SerializeField] public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
-        static float Now => (float)Time.unscaledTimeDouble;
-
-        public bool isPlaying => _playing && clip != null && (loop || Now - _startTime < clip.length);
+        public bool isPlaying => _playing && clip != null && (loop || Time.unscaledTime - _startTime < clip.length);
 
         public void Play()
         {
             _playing = true;
-            _startTime = Now;
+            _startTime = Time.unscaledTime;
         }
 
         public void Stop() => _playing = false;
 
-        internal override void EngineDisable() => _playing = false;
+        internal override void EngineDisable() => Stop();
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {

@@ -146,17 +146,19 @@ namespace UnityEngine
 
         static void Deactivate(GameObject go)
         {
-            foreach (var c in go.components.ToArray())
-            {
-                if (c is MonoBehaviour mb)
-                {
-                    Disable(mb);
-                    Coroutines.StopAll(mb);
-                }
-                else c.EngineDisable();
-            }
+            foreach (var c in go.components.ToArray()) Deactivate(c);
             foreach (var child in go.transform.children.ToArray())
                 if (child.gameObject.activeSelf) Deactivate(child.gameObject);
+        }
+
+        static void Deactivate(Component c)
+        {
+            if (c is MonoBehaviour mb)
+            {
+                Disable(mb);
+                Coroutines.StopAll(mb);
+            }
+            else c.EngineDisable();
         }
 
         internal static void ScheduleDestroy(Object target, float delay)
@@ -174,12 +176,7 @@ namespace UnityEngine
             }
             else if (target is Component c)
             {
-                if (c is MonoBehaviour mb)
-                {
-                    Disable(mb);
-                    Coroutines.StopAll(mb);
-                }
-                else if (c.gameObject.activeInHierarchy) c.EngineDisable();
+                if (c.gameObject.activeInHierarchy) Deactivate(c);
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
             }
@@ -216,7 +213,7 @@ namespace UnityEngine
                 EngineHost.RaiseLog("Scene '" + name + "' couldn't be loaded because it has not been registered.");
                 return;
             }
-            var doomed = objects.Where(o => !o.destroyed && o.transform.parent == null && !o.persistent && !o.isPrefab).ToList();
+            var doomed = Roots().Where(o => !o.persistent && !o.isPrefab).ToList();
             foreach (var go in doomed)
                 if (go.activeInHierarchy) Deactivate(go);
             foreach (var go in doomed) Remove(go);
@@ -264,7 +261,7 @@ namespace UnityEngine
         internal static void Step()
         {
             _inFrame = true;
-            EngineHost.frameCount++;
+            EngineHost.FrameCount++;
             Time.Advance();
             Input.BeginFrame();
 
@@ -273,7 +270,7 @@ namespace UnityEngine
             foreach (var mb in starting)
             {
                 mb.pendingStart = false;
-                if (!mb.live || mb.started) continue;
+                if (!mb.live) continue;
                 mb.started = true;
                 Send(mb, "Start");
             }
@@ -307,11 +304,13 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (var go in objects.Where(o => !o.destroyed && o.transform.parent == null).ToList())
+            foreach (var go in Roots())
                 if (go.activeInHierarchy) Deactivate(go);
-            foreach (var go in objects.Where(o => !o.destroyed && o.transform.parent == null).ToList()) Remove(go);
+            foreach (var go in Roots()) Remove(go);
             Clear();
         }
+
+        static List<GameObject> Roots() => objects.Where(o => !o.destroyed && o.transform.parent == null).ToList();
 
         static void Clear()
         {

@@ -7,9 +7,7 @@ namespace UnityEngine
     public static partial class EngineHost
     {
         public const float FrameDuration = 1f / 60f;
-        internal static int frameCount;
-
-        public static int FrameCount => frameCount;
+        public static int FrameCount { get; internal set; }
 
         public static event Action Resetting;
         public static event Action<string> SceneLoaded;
@@ -26,7 +24,7 @@ namespace UnityEngine
             Input.Reset();
             Random.InitState(0);
             MousePosition = Vector3.zero;
-            frameCount = 0;
+            FrameCount = 0;
             PlayerPrefs.Reload();
             Resetting?.Invoke();
         }

@@ -20,8 +20,6 @@ namespace UnityEngine
             }
         }
 
-        public override string ToString() => name + " (" + GetType().FullName + ")";
-
         static bool IsNull(Object o) => (object)o == null || o.destroyed;
 
         public static bool operator ==(Object a, Object b) => IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b);

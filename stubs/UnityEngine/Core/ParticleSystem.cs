@@ -39,7 +39,7 @@ namespace UnityEngine
             if (playOnAwake) Play();
         }
 
-        internal override void EngineDisable() => isPlaying = false;
+        internal override void EngineDisable() => Stop();
 
         internal static void SendCollisions(List<Physics2D.Shape> shapes)
         {

@@ -60,8 +60,8 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             bodies.RemoveAll(b => b.destroyed);
-            foreach (var body in bodies.ToArray())
-                if (!body.destroyed && body.gameObject.activeInHierarchy) body.Integrate(dt);
+            foreach (var body in bodies)
+                if (body.gameObject.activeInHierarchy) body.Integrate(dt);
 
             var shapes = Shapes(dt);
             var touching = new HashSet<long>();

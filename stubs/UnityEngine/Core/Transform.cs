@@ -7,49 +7,29 @@ namespace UnityEngine
     {
         Transform _parent;
         internal readonly List<Transform> children = new List<Transform>();
-        [SerializeField] internal Vector3 localPos;
-        [SerializeField] internal Quaternion localRot = Quaternion.identity;
-        [SerializeField] internal Vector3 scale = Vector3.one;
-
-        public Vector3 localPosition
-        {
-            get => localPos;
-            set => localPos = value;
-        }
-
-        public Quaternion localRotation
-        {
-            get => localRot;
-            set => localRot = value;
-        }
-
-        public Vector3 localScale
-        {
-            get => scale;
-            set => scale = value;
-        }
+        [field: SerializeField] public Vector3 localPosition { get; set; }
+        [field: SerializeField] public Quaternion localRotation { get; set; } = Quaternion.identity;
+        [field: SerializeField] public Vector3 localScale { get; set; } = Vector3.one;
 
         public Vector3 position
         {
-            get => _parent == null ? localPos : _parent.TransformPoint(localPos);
-            set => localPos = _parent == null ? value : _parent.InverseTransformPoint(value);
+            get => _parent == null ? localPosition : _parent.TransformPoint(localPosition);
+            set => localPosition = _parent == null ? value : _parent.InverseTransformPoint(value);
         }
 
         public Quaternion rotation
         {
-            get => _parent == null ? localRot : Quaternion.Multiply(_parent.rotation, localRot);
-            set => localRot = _parent == null ? value : Quaternion.Multiply(Quaternion.Inverse(_parent.rotation), value);
+            get => _parent == null ? localRotation : Quaternion.Multiply(_parent.rotation, localRotation);
+            set => localRotation = _parent == null ? value : Quaternion.Multiply(Quaternion.Inverse(_parent.rotation), value);
         }
 
-        internal Vector3 lossyScale => _parent == null ? scale : Mul(_parent.lossyScale, scale);
+        internal Vector3 lossyScale => _parent == null ? localScale : Mul(_parent.lossyScale, localScale);
 
         public Transform parent
         {
             get => _parent;
             set => SetParent(value);
         }
-
-        internal Transform root => _parent == null ? this : _parent.root;
 
         static Vector3 Mul(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 
@@ -69,7 +49,7 @@ namespace UnityEngine
             _parent?.children.Remove(this);
             _parent = newParent;
             _parent?.children.Add(this);
-            scale = _parent == null ? lossy : Div(lossy, _parent.lossyScale);
+            localScale = _parent == null ? lossy : Div(lossy, _parent.lossyScale);
             rotation = rot;
             position = pos;
             Engine.ActivationChanged(gameObject, was);
@@ -97,9 +77,9 @@ namespace UnityEngine
 
         internal void CopyTo(Transform other)
         {
-            other.localPos = localPos;
-            other.localRot = localRot;
-            other.scale = scale;
+            other.localPosition = localPosition;
+            other.localRotation = localRotation;
+            other.localScale = localScale;
             other._parent = _parent;
             if (_parent != null) _parent.children[_parent.children.IndexOf(this)] = other;
             foreach (var c in children) c._parent = other;
