@@ -8,8 +8,6 @@ using Xunit;
 /// </summary>
 public class ArenaRulesTests : ArenaTest
 {
-    private static ScoreData ScoreOf(int playerID) => Find<DeathmatchScoringSystem>().ScoreList.Single(s => s.PlayerID == playerID);
-
     [Fact]
     public void ScoreIsKillsMinusHazardsAndATeamkillCostsAKill()
     {
@@ -63,8 +61,7 @@ public class ArenaRulesTests : ArenaTest
     [Fact]
     public void PlayersRespawnThreeSecondsAfterDeathButNotAfterTheWinNorInSurvival()
     {
-        Start("Arena", "--player", "Vanguard", "--player", "Falcon", "--seed", "1");
-        Run(8f);
+        StartBattle(1);
         DestroyShip(ShipOf(0), 1);
         Run(2.9f);
         Assert.Null(ShipOf(0));
@@ -91,8 +88,7 @@ public class ArenaRulesTests : ArenaTest
     [Fact]
     public void AMissilePassesTheShieldToTheBodyAndACriticalShipExplodesForItsPlayer()
     {
-        StartQuietArena("Arena", "--player", "Vanguard", "--player", "Falcon", "--seed", "4");
-        Run(8f);
+        StartBattle(4, quiet: true);
         var (shooter, target) = FaceOff();
         Device(1).Press("Fire");
         Run(1.3f);
@@ -102,8 +98,7 @@ public class ArenaRulesTests : ArenaTest
         Assert.Equal(new[] { "PlayerDestroyedEvent PlayerID=0 DestroyerID=1" }, LinesOf("PlayerDestroyedEvent"));
         Assert.InRange(GameObject.Find("Ship Wreckage").GetComponentsInChildren<ShipWreckage>().Length, 6, 9);
 
-        StartQuietArena("Arena", "--player", "Vanguard", "--player", "Falcon", "--seed", "4");
-        Run(8f);
+        StartBattle(4, quiet: true);
         (shooter, target) = FaceOff();
         Tap(1, "Fire");
         Run(0.3f);
@@ -128,8 +123,7 @@ public class ArenaRulesTests : ArenaTest
     [Fact]
     public void AWarshipShotCreditsNobodyEvenAfterAPlayersHit()
     {
-        StartQuietArena("Arena", "--player", "Vanguard", "--player", "Falcon", "--seed", "1");
-        Run(8f);
+        StartBattle(1, quiet: true);
         var (_, target) = FaceOff();
         Tap(1, "Fire");
         Run(4.2f);
@@ -144,8 +138,7 @@ public class ArenaRulesTests : ArenaTest
     [Fact]
     public void TheLaserCoolsDownAndAMissileNeedsTheFullHold()
     {
-        StartQuietArena("Arena", "--player", "Vanguard", "--player", "Falcon", "--seed", "1");
-        Run(8f);
+        StartBattle(1, quiet: true);
         ShipOf(1).transform.position = new Vector3(-60f, 0f, 0f);
         Device(1).SetAxis("Aim Horizontal", -1f);
         int Lasers() => Object.FindObjectsOfType<LaserProjectile>().Length;
@@ -228,8 +221,7 @@ public class ArenaRulesTests : ArenaTest
     public void XPGrowsBySummedScoreTimesAHundredAndListsTheUnlocksCrossed()
     {
         var thresholds = new[] { ("Dirks Pants", 20), ("Dirks Shirt", 60), ("Dragon Glass", 120), ("Cloth Mat", 200), ("Mystic Mirror", 300) };
-        Start("Arena", "--player", "Vanguard", "--player", "Falcon", "--seed", "1");
-        Run(8f);
+        StartBattle(1);
         Kill(1, -1);
         Kill(1, -1);
         for (int i = 0; i < 5; i++) {
@@ -240,8 +232,7 @@ public class ArenaRulesTests : ArenaTest
         Assert.InRange(firstXP, 285, 315);
         Assert.Equal(thresholds.Where(t => t.Item2 <= firstXP).Select(t => t.Item1), progress.UnlocksEarned.Keys);
 
-        Start("Arena", "--player", "Vanguard", "--player", "Falcon", "--seed", "1");
-        Run(8f);
+        StartBattle(1);
         progress = Game.instance.GetComponent<ProgressHandler>();
         Assert.Equal(firstXP, progress.OldXP);
         for (int i = 0; i < 6; i++) {

@@ -3,13 +3,15 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// What the arena tests share: finding ships, pressing buttons, a quiet arena and the game's own
-/// ways a ship is destroyed or a kill is awarded.
+/// What the arena tests share: a battle to start, finding and placing ships, pressing buttons and
+/// the game's own ways a ship is destroyed or a kill is awarded.
 /// </summary>
 public abstract class ArenaTest : GameTest
 {
     protected static ShipBehaviour ShipOf(int playerID) =>
         Object.FindObjectsOfType<ShipBehaviour>().FirstOrDefault(s => !s.IsBot && !s.IsDestroyed && s.PlayerID == playerID);
+
+    protected static ScoreData ScoreOf(int playerID) => Find<DeathmatchScoringSystem>().ScoreList.Single(s => s.PlayerID == playerID);
 
     protected static ShipBehaviour[] Bots() => Object.FindObjectsOfType<ShipBehaviour>().Where(s => s.IsBot && !s.IsDestroyed).ToArray();
 
@@ -23,14 +25,24 @@ public abstract class ArenaTest : GameTest
     }
 
     /// <summary>
-    /// Starts the arena without asteroids, storms or the warship, so shots reach their target.
+    /// A two-player deathmatch (Vanguard, Falcon) just after FIGHT (7.7 s): both ships are in and
+    /// can be hit. A quiet one has no asteroids, storms or warship, so shots reach their target.
     /// </summary>
-    protected void StartQuietArena(params string[] args)
+    protected void StartBattle(int seed, bool quiet = false)
     {
-        Start(args);
-        foreach (var name in new[] { "AsteroidSystem", "AsteroidStormSystem", "WarshipSpawningSystem" }) {
-            GameObject.Find(name).SetActive(false);
+        Start("Arena", "--player", "Vanguard", "--player", "Falcon", "--seed", seed.ToString());
+        if (quiet) {
+            foreach (var name in new[] { "AsteroidSystem", "AsteroidStormSystem", "WarshipSpawningSystem" }) {
+                GameObject.Find(name).SetActive(false);
+            }
         }
+        Run(8f);
+    }
+
+    protected static void Place(Component thing, float x, float y)
+    {
+        thing.transform.position = new Vector3(x, y, 0f);
+        thing.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
     }
 
     /// <summary>
@@ -39,9 +51,8 @@ public abstract class ArenaTest : GameTest
     protected (ShipBehaviour shooter, ShipBehaviour target) FaceOff()
     {
         var (shooter, target) = (ShipOf(1), ShipOf(0));
-        shooter.transform.position = Vector3.zero;
-        target.transform.position = new Vector3(0f, 15f, 0f);
-        shooter.GetComponent<Rigidbody2D>().velocity = target.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+        Place(shooter, 0f, 0f);
+        Place(target, 0f, 15f);
         Device(1).SetAxis("Aim Vertical", 1f);
         Run(0.1f);
         return (shooter, target);

@@ -77,8 +77,7 @@ public class ArenaTests : ArenaTest
     [Fact]
     public void FlyingMovesAimsFiresBoostsAndDashes()
     {
-        StartQuietArena("Arena", "--player", "Vanguard", "--player", "Falcon", "--seed", "1");
-        Run(8f);
+        StartBattle(1, quiet: true);
         var (ship, pad) = (ShipOf(1), Device(1));
         var body = ship.GetComponent<Rigidbody2D>();
         ship.transform.position = new Vector3(-60f, 0f, 0f);
@@ -143,8 +142,7 @@ public class ArenaTests : ArenaTest
     [Fact]
     public void DamageBreaksTheShieldThenTheBodyAwardsTheKill()
     {
-        StartQuietArena("Arena", "--player", "Vanguard", "--player", "Falcon", "--seed", "1");
-        Run(8f);
+        StartBattle(1, quiet: true);
         var (_, target) = FaceOff();
         var shield = target.GetComponentInChildren<ShieldBehaviour>();
         var body = target.GetComponentInChildren<ShipBodyBehaviour>();
@@ -315,8 +313,7 @@ public class ArenaTests : ArenaTest
     [Fact]
     public void ProgressAddsXPShowsUnlocksAndOffersPlayAgain()
     {
-        Start("Arena", "--player", "Vanguard", "--player", "Falcon", "--seed", "1");
-        Run(8f);
+        StartBattle(1);
         for (int i = 0; i < 5; i++) {
             Kill(1, 0);
         }

@@ -44,8 +44,8 @@ public class HazardRulesTests : HazardTest
     {
         StartBattle(1);
         ClearField();
-        Place(Ship(1), 0f, 0f);
-        Place(Ship(0), -15f, 0f);
+        Place(ShipOf(1), 0f, 0f);
+        Place(ShipOf(0), -15f, 0f);
         var ice = LargeAsteroid(20f, 0f, a => a.IsReflective);
         Shoot(1f, 0f);
         Run(0.1f);
@@ -57,7 +57,7 @@ public class HazardRulesTests : HazardTest
 
         Assert.Equal(3, ice.Health);
         Assert.Equal(new[] { "ReflectedProjectileHitEvent OwnerID=1" }, LinesOf("ReflectedProjectileHitEvent"));
-        var shield = Ship(0).GetComponentInChildren<ShieldBehaviour>();
+        var shield = ShipOf(0).GetComponentInChildren<ShieldBehaviour>();
         Assert.Equal(0, shield.Health);
         Assert.Equal(1, shield.LastHitPlayerID);
         Assert.True(Achieved("REFLECT_SHOT"));
@@ -74,8 +74,8 @@ public class HazardRulesTests : HazardTest
     {
         StartBattle(1);
         ClearField();
-        Place(Ship(1), 0f, 0f);
-        Place(Ship(0), -40f, 40f);
+        Place(ShipOf(1), 0f, 0f);
+        Place(ShipOf(0), -40f, 40f);
         var explosive = LargeAsteroid(20f, 0f, a => a.IsExplosive);
         for (int hit = 1; hit <= 3; hit++) {
             Shoot(1f, 0f);
@@ -104,7 +104,7 @@ public class HazardRulesTests : HazardTest
     {
         StartBattle(1);
         ClearField();
-        Place(Ship(1), 0f, 0f);
+        Place(ShipOf(1), 0f, 0f);
         var rock = LargeAsteroid(20f, 0f, a => a.IsIndestructible);
         Assert.Equal(0f, rock.GetComponent<Rigidbody2D>().velocity.magnitude);
         Shoot(1f, 0f);
@@ -244,8 +244,8 @@ public class HazardRulesTests : HazardTest
     {
         StartBattle(1);
         ClearField();
-        Place(Ship(0), -100f, 50f);
-        Place(Ship(1), -100f, -50f);
+        Place(ShipOf(0), -100f, 50f);
+        Place(ShipOf(1), -100f, -50f);
         var near = LargeAsteroid(8f, 0f, a => a.IsIndestructible);
         var late = LargeAsteroid(100f, 30f, a => a.IsIndestructible);
         var tooLate = LargeAsteroid(100f, -30f, a => a.IsIndestructible);
@@ -268,8 +268,8 @@ public class HazardRulesTests : HazardTest
     {
         StartBattle(1);
         ClearField();
-        Place(Ship(0), -100f, 50f);
-        Place(Ship(1), -100f, -50f);
+        Place(ShipOf(0), -100f, 50f);
+        Place(ShipOf(1), -100f, -50f);
         var wreck = new GameObject("Ship Wrecked");
         wreck.AddComponent<Rigidbody2D>();
         wreck.AddComponent<CircleCollider2D>().radius = 4f;

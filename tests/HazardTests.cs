@@ -9,28 +9,10 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Helpers for the Arena's hazards: ships, the asteroid field, a shooting player.
+/// Helpers for the Arena's hazards: the asteroid field, a shooting player.
 /// </summary>
-public abstract class HazardTest : GameTest
+public abstract class HazardTest : ArenaTest
 {
-    /// <summary>
-    /// A two-player deathmatch just after FIGHT (7.7 s): both ships are in and can be hit.
-    /// </summary>
-    protected void StartBattle(int seed)
-    {
-        Start("Arena", "--player", "Vanguard", "--player", "Falcon", "--seed", seed.ToString());
-        Run(8f);
-    }
-
-    protected static ShipBehaviour Ship(int playerID) =>
-        UnityEngine.Object.FindObjectsOfType<ShipBehaviour>().Single(s => s.PlayerID == playerID && !s.IsDestroyed);
-
-    protected static void Place(Component thing, float x, float y)
-    {
-        thing.transform.position = new Vector3(x, y, 0f);
-        thing.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
-    }
-
     protected static List<Asteroid> Field() => GameObject.Find("Asteroids").GetComponentsInChildren<Asteroid>().ToList();
 
     protected static int FieldHealth() => Field().Sum(a => a.GetStartingHealth());
@@ -91,8 +73,6 @@ public abstract class HazardTest : GameTest
     protected static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
 
     protected static bool Achieved(string name) => SteamUserStats.GetAchievement(name, out bool achieved) && achieved;
-
-    protected static ScoreData Score(int playerID) => Find<DeathmatchScoringSystem>().ScoreList.Single(s => s.PlayerID == playerID);
 }
 
 /// <summary>
@@ -144,8 +124,8 @@ public class HazardTests : HazardTest
     {
         StartBattle(1);
         ClearField();
-        Place(Ship(1), 0f, 0f);
-        Place(Ship(0), 20f, 12f);
+        Place(ShipOf(1), 0f, 0f);
+        Place(ShipOf(0), 20f, 12f);
         LargeAsteroid(20f, 0f, a => a.IsExplosive);
         for (int hit = 0; hit < 4; hit++) {
             Shoot(1f, 0f);
@@ -155,8 +135,8 @@ public class HazardTests : HazardTest
 
         Assert.Contains("DestroyedByMegasplosiveEvent DestroyerID=1 Origin=ExplosiveAsteroid", Lines);
         Assert.Contains("KillAwardedEvent Sprite=Vanguard PlayerID=0 DestroyerID=1", Lines);
-        Assert.Equal(1, Score(1).Kills);
-        Assert.Equal(0, Score(1).Hazards);
+        Assert.Equal(1, ScoreOf(1).Kills);
+        Assert.Equal(0, ScoreOf(1).Hazards);
     }
 
     [Fact]
@@ -171,14 +151,14 @@ public class HazardTests : HazardTest
 
         Assert.Single(LinesOf("PlayerOutsideOfBoundsEvent"));
         Assert.True(marker.GetComponent<SelfDestruct>().Active);
-        Assert.True(Camera.main.WorldToViewportPoint(Ship(1).transform.position).x > 1f);
+        Assert.True(Camera.main.WorldToViewportPoint(ShipOf(1).transform.position).x > 1f);
         Assert.Equal(0.9f, Camera.main.WorldToViewportPoint(marker.CameraRenderGameObject.transform.position).x, 3);
         Run(2.8f);
         Assert.Empty(LinesOf("PlayerDestroyedEvent"));
         Run(0.3f);
         Assert.Equal(new[] { "PlayerDestroyedEvent PlayerID=1 DestroyerID=-1" }, LinesOf("PlayerDestroyedEvent"));
-        Assert.Equal(1, Score(1).Hazards);
-        Assert.Equal(-1, Score(1).Score);
+        Assert.Equal(1, ScoreOf(1).Hazards);
+        Assert.Equal(-1, ScoreOf(1).Score);
     }
 
     [Fact]
@@ -193,10 +173,10 @@ public class HazardTests : HazardTest
         Assert.Equal("Resume Button", EventSystem.current.currentSelectedGameObject.name);
         Assert.Equal(new[] { "Joystick/Pause", "Keyboard/Pause", "Mouse/Pause" }, Maps(1));
         float frozen = Time.time;
-        var ship = Ship(0).transform.position;
+        var ship = ShipOf(0).transform.position;
         Run(1f);
         Assert.Equal(frozen, Time.time);
-        Assert.Equal(ship, Ship(0).transform.position);
+        Assert.Equal(ship, ShipOf(0).transform.position);
 
         Run(1f);
         Assert.Equal(1f, Time.timeScale);

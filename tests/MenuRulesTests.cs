@@ -10,8 +10,6 @@ using Xunit;
 /// </summary>
 public class MenuRulesTests : MenuTest
 {
-    const string OpenSettings = "2.0, -, select, Settings Button";
-
     [Fact]
     public void Join_OncePerDevice_FreedIdGoesToTheNextDevice_EscapeFromAJoinedDeviceOnlyDropsIt()
     {
@@ -182,7 +180,7 @@ public class MenuRulesTests : MenuTest
         Run(4f);
         Assert.False(Settings.CloudParticlesOn);
         Assert.Equal(0, PlayerPrefs.GetInt("CloudParticlesOn"));
-        Assert.False(GameObject.Find("Cloud Particles").GetComponent<CloudParticlesConfig>().LitCloud.activeSelf);
+        Assert.False(Find<CloudParticlesConfig>().LitCloud.activeSelf);
     }
 
     [Fact]

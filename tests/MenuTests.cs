@@ -12,6 +12,7 @@ using Xunit;
 public abstract class MenuTest : GameTest
 {
     protected const string Versus = "2.0, -, select, Versus Button";
+    protected const string OpenSettings = "2.0, -, select, Settings Button";
     protected const string Submit = "2.1, -, submit";
 
     protected static GameObject Ui(string path) => GameObject.Find("MenuCanvas").transform.Find(path).gameObject;
@@ -176,7 +177,7 @@ public class MenuTests : MenuTest
     public void Settings_TogglesAndSlidersAreSavedAndApplied_BackReturns_NextRunStartsWithThem()
     {
         Start("Menu");
-        Input("2.0, -, select, Settings Button", "2.1, -, submit",
+        Input(OpenSettings, Submit,
             "2.5, -, move, left",
             "3.0, -, select, Music Toggle", "3.1, -, move, left",
             "3.5, -, select, Sfx Toggle", "3.6, -, submit",
@@ -184,7 +185,7 @@ public class MenuTests : MenuTest
             "5.0, 0, Escape, tap");
         Run(4.5f);
         Assert.Equal("SFX OFF", Ui("Settings/Sfx Toggle/Label").GetComponent<Text>().text);
-        Assert.False(GameObject.Find("Cloud Particles").GetComponent<CloudParticlesConfig>().LitCloud.activeSelf);
+        Assert.False(Find<CloudParticlesConfig>().LitCloud.activeSelf);
         Assert.Equal(0, PlayerPrefs.GetInt("ShowControlsOn"));
         Assert.Equal(0, PlayerPrefs.GetInt("CloudParticlesOn"));
         Assert.Equal(0, PlayerPrefs.GetInt("SfxOn"));

@@ -128,9 +128,9 @@ namespace Example
             shipBody.ShipWreckage = ShipWreckage;
             Clips(shipBody, 2f);
 
-            // ShieldBehaviour's RequireComponent adds a body here, but Unity adds required
-            // components only when a script is added in the editor, and a second body would switch
-            // the shield's collider off in its Start: the shield uses the sibling Body instead.
+            // ShieldBehaviour's RequireComponent adds a body (with its spawner) here. A second body
+            // would switch the shield's collider off in its Start, so both go: the shield uses the
+            // sibling Body.
             var shieldObject = Go("Shield", ship);
             var shield = shieldObject.AddComponent<ShieldBehaviour>();
             Object.Destroy(shieldObject.GetComponent<ShipBodyBehaviour>());
