@@ -195,12 +195,7 @@ public class ArenaRulesTests : ArenaTest
     [Fact]
     public void SurvivalScoreWithoutKillsHasNoBonusAndTheHighScoreIsKeptBetweenRuns()
     {
-        Start("Arena", "--mode", "survival", "--seed", "1");
-        Run(6.6f);
-        var player = ShipOf(0);
-        player.IsInvulnerable = true;
-        Run(2.5f);
-        DestroyShip(Bots().Single(), 0);
+        var player = StartSurvivalAndDestroyTheFirstBot();
         player.IsInvulnerable = false;
         DestroyShip(player, 1);
         int highScore = 1000 + (int)Mathf.Floor(1000 / (1 + Find<SurvivalArenaCanvas>().GameTimer)) * 35;

@@ -39,6 +39,20 @@ public abstract class ArenaTest : GameTest
         Run(8f);
     }
 
+    /// <summary>
+    /// A survival run (seed 1) whose invulnerable player has destroyed the first bot; returns the player's ship.
+    /// </summary>
+    protected ShipBehaviour StartSurvivalAndDestroyTheFirstBot()
+    {
+        Start("Arena", "--mode", "survival", "--seed", "1");
+        Run(6.6f);
+        var player = ShipOf(0);
+        player.IsInvulnerable = true;
+        Run(2.5f);
+        DestroyShip(Bots().Single(), 0);
+        return player;
+    }
+
     protected static void Place(Component thing, float x, float y)
     {
         thing.transform.position = new Vector3(x, y, 0f);

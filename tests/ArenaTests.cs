@@ -283,12 +283,7 @@ public class ArenaTests : ArenaTest
     [Fact]
     public void SurvivalScoreScreenScoresKillsAndTimeAndKeepsTheHighScore()
     {
-        Start("Arena", "--mode", "survival", "--seed", "1");
-        Run(6.6f);
-        var player = ShipOf(0);
-        player.IsInvulnerable = true;
-        Run(2.5f);
-        DestroyShip(Bots().Single(), 0);
+        var player = StartSurvivalAndDestroyTheFirstBot();
         Run(7f);
         DestroyShip(Bots().Single(), 0);
         player.IsInvulnerable = false;
