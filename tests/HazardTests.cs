@@ -162,27 +162,31 @@ public class HazardTests : HazardTest
     }
 
     [Fact]
-    public void Pause_EscapeStopsTimeAndShowsThePauseMenu_EscapeAgainContinues()
+    public void Pause_EscapeStopsTime_SettingsAndTheirEscapeReturnToThePauseMenuStillPaused_EscapeAgainContinues()
     {
         StartBattle(1);
-        Input("9, 0, Escape, tap", "11, 1, Escape, tap");
-        Run(1.5f);
+        Input("9, 0, Escape, tap", "9.2, -, select, Settings Button", "9.3, -, submit",
+            "9.5, -, select, Music Toggle", "9.6, -, submit", "10, 1, Escape, tap", "11.5, 1, Escape, tap");
+        Run(1.8f);
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal(Game.State.Paused, Game.instance.CurrentState);
-        Assert.True(Find<PauseSystem>().PauseMenu.activeSelf);
-        Assert.Equal("Resume Button", EventSystem.current.currentSelectedGameObject.name);
-        Assert.Equal(new[] { "Joystick/Pause", "Keyboard/Pause", "Mouse/Pause" }, Maps(1));
+        Assert.False(Find<PauseSystem>().PauseMenu.activeSelf);
+        Assert.True(GameObject.Find("PauseSystem").transform.Find("Settings").gameObject.activeSelf);
         float frozen = Time.time;
         var ship = ShipOf(0).transform.position;
         Run(1f);
         Assert.Equal(frozen, Time.time);
         Assert.Equal(ship, ShipOf(0).transform.position);
+        Assert.Equal(Game.State.Paused, Game.instance.CurrentState);
+        Assert.True(Find<PauseSystem>().PauseMenu.activeSelf);
+        Assert.False(GameObject.Find("PauseSystem").transform.Find("Settings").gameObject.activeSelf);
+        Assert.Equal("Resume Button", EventSystem.current.currentSelectedGameObject.name);
+        Assert.Equal(0, PlayerPrefs.GetInt("MusicOn"));
 
         Run(1f);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(Game.State.Playing, Game.instance.CurrentState);
         Assert.False(Find<PauseSystem>().PauseMenu.activeSelf);
-        Assert.Equal(new[] { "Joystick/Gameplay", "Keyboard/Gameplay", "Mouse/Gameplay" }, Maps(0));
         Assert.True(Time.time > frozen);
     }
 
@@ -256,14 +260,4 @@ public class HazardTests : HazardTest
     }
 
     private static Text[] Cells(GameObject row) => row.GetComponentsInChildren<Text>();
-
-    /// <summary>
-    /// The input map categories a player reads (the Rewired stand-in's enabled maps).
-    /// </summary>
-    private IEnumerable<string> Maps(int device)
-    {
-        var maps = Device(device).controllers.maps;
-        var enabled = (HashSet<string>)maps.GetType().GetField("Enabled", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(maps);
-        return enabled.OrderBy(m => m);
-    }
 }

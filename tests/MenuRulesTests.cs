@@ -84,7 +84,7 @@ public class MenuRulesTests : MenuTest
         Start("Menu");
         Input("2.0, -, submit", "3.0, 0, Accept, tap", "3.5, 0, Accept, tap", "4.0, 0, Escape, tap", "6.0, 0, Accept, tap");
         Run(5.8f);
-        Assert.Equal(Game.GameMode.Survival, Game.instance.CurrentGameMode);
+        Assert.Equal((Game.GameMode.Survival, Game.GameType.Singleplayer), (Game.instance.CurrentGameMode, Game.instance.CurrentGameType));
         Assert.Equal(PlayerPanel.State.ShipSelect, Panel(0));
         Run(1.5f);
         Assert.Equal(PlayerPanel.State.Ready, Panel(0));

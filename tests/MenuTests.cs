@@ -49,7 +49,7 @@ public class MenuTests : MenuTest
         Assert.True(Ui("MainMenu").activeSelf);
         Assert.Equal("Survival Button", Selected);
         Assert.True(Ui("MainMenu/Versus Button").activeSelf);
-        Assert.All(new[] { "Settings", "Credits", "Quit" }, name => Assert.False(Ui("MainMenu/" + name + " Button").activeSelf));
+        Assert.All(new[] { "Settings", "Credits" }, name => Assert.False(Ui("MainMenu/" + name + " Button").activeSelf));
         Assert.Equal(new Vector2(250, 75), Ui("MainMenu").GetComponent<RectTransform>().sizeDelta);
 
         // The opening noise burst eases out over 10 s, then the loop raises it again and again.
@@ -149,7 +149,7 @@ public class MenuTests : MenuTest
     }
 
     [Fact]
-    public void ModeSelect_ShowsTeamDeathmatchAndMatchup_BattleButtonStartsTheArenaThroughTheControlsScreen()
+    public void ModeSelect_ShowsTeamDeathmatchAndMatchup_BattleButtonStartsTheArenaThroughTheControlsScreenWhenShown()
     {
         Start("Menu");
         // Vanguard (Red), Striker (Red) and Falcon (Blue).
@@ -171,6 +171,15 @@ public class MenuTests : MenuTest
         Assert.True(Loaded("Arena"));
         Assert.Equal(new[] { "Vanguard", "Striker", "Falcon" }, Players.Select(p => p.ShipScriptableObject.Name));
         Assert.Equal(Game.GameMode.TeamDeathmatch, Game.instance.CurrentGameMode);
+
+        // Without "show controls", straight to the arena.
+        Start("Menu");
+        Settings.ToggleShowControls(false);
+        Input(Versus, Submit, "3.0, 0, Accept, tap", "3.0, 1, Accept, tap",
+            "3.5, 1, Move Horizontal, 1", "3.7, 1, Move Horizontal, 0", "4.0, 0, Accept, tap", "4.0, 1, Accept, tap", "7.0, -, submit");
+        Run(7.2f);
+        Assert.True(Loaded("Arena"));
+        Assert.False(Loaded("DefaultControls"));
     }
 
     [Fact]

@@ -43,7 +43,9 @@ namespace Example
             var pause = Go("PauseSystem").AddComponent<PauseSystem>();
             pause.PauseMenu = Ui("PauseMenu", pause.gameObject, false);
             Button<ResumeButtonBehaviour>("Resume Button", pause.PauseMenu, "RESUME");
+            var settings = Button<PauseMenuSettingsButtonBehaviour>("Settings Button", pause.PauseMenu, "SETTINGS").GetComponent<PauseMenuSettingsButtonBehaviour>();
             Button<PauseMenuBackToMenuButtonBehaviour>("Back To Menu Button", pause.PauseMenu, "BACK TO MENU");
+            settings.SettingsCanvas = MenuScene.Settings(pause.transform, pause.PauseMenu, pause);
         }
 
         // Returns the SurvivalArenaCanvas object (inactive until Arena.Start shows it in survival).

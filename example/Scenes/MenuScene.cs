@@ -31,7 +31,6 @@ namespace Example
             var versus = Button("Versus Button", mainMenu.transform, "VERSUS");
             var settingsButton = Button("Settings Button", mainMenu.transform, "SETTINGS");
             var creditsButton = Button("Credits Button", mainMenu.transform, "CREDITS");
-            var quit = Button("Quit Button", mainMenu.transform, "QUIT");
 
             var playerSelect = PlayerSelect(root);
             var modeSelect = ModeSelect(root, playerSelect);
@@ -39,6 +38,8 @@ namespace Example
             playerSelectMenu.GameModeSelectMenu = modeSelect;
             playerSelectMenu.MainMenu = mainMenu;
             playerSelectMenu.Title = title;
+            ModeButton(survival, Game.GameMode.Survival, Game.GameType.Singleplayer, mainMenu, title, playerSelect);
+            ModeButton(versus, Game.GameMode.Deathmatch, Game.GameType.Multiplayer, mainMenu, title, playerSelect);
             var settings = Settings(root, mainMenu);
             var credits = UI("Credits", root, false);
             credits.AddComponent<CreditsMenu>();
@@ -55,7 +56,7 @@ namespace Example
 
             var menu = Object("Menu").AddComponent<Menu>();
             menu.MainMenu = mainMenu;
-            menu.ExhibitionModeButtonsToHide = new List<Button> { settingsButton, creditsButton, quit };
+            menu.ExhibitionModeButtonsToHide = new List<Button> { settingsButton, creditsButton };
             menu.Astervoid2000Clip = Art.Clip("Announcer", 2f);
             Object("ShowHideMouseCursor").AddComponent<ShowHideMouseCursor>();
             Object("DemoModeCheck").AddComponent<DemoModeCheck>();
@@ -63,8 +64,6 @@ namespace Example
             clouds.LitCloud = Object("Lit Cloud", clouds.transform);
             clouds.LitCloud.AddComponent<ParticleSystem>();
 
-            survival.onClick.AddListener(() => StartPlayerSelect(Game.GameMode.Survival, Game.GameType.Singleplayer, mainMenu, title, playerSelect));
-            versus.onClick.AddListener(() => StartPlayerSelect(Game.GameMode.Deathmatch, Game.GameType.Multiplayer, mainMenu, title, playerSelect));
             settingsButton.onClick.AddListener(() =>
             {
                 Screens.Hide(mainMenu);
@@ -85,13 +84,11 @@ namespace Example
             });
         }
 
-        static void StartPlayerSelect(Game.GameMode mode, Game.GameType type, GameObject mainMenu, GameObject title, GameObject playerSelect)
+        static void ModeButton(Button button, Game.GameMode mode, Game.GameType type, GameObject mainMenu, GameObject title, GameObject playerSelect)
         {
-            Game.instance.CurrentGameMode = mode;
-            Game.instance.CurrentGameType = type;
-            Screens.Hide(mainMenu);
-            Screens.Hide(title);
-            Screens.Show(playerSelect);
+            var behaviour = button.gameObject.AddComponent<GameModeButtonBehaviour>();
+            (behaviour.GameMode, behaviour.GameType) = (mode, type);
+            (behaviour.MainMenu, behaviour.Title, behaviour.PlayerSelectMenu) = (mainMenu, title, playerSelect);
         }
 
         static GameObject PlayerSelect(Transform root)
@@ -158,15 +155,12 @@ namespace Example
             modeSelect.GameModeText = Text("Game Mode Text", go.transform, "");
             modeSelect.MatchupText = Text("Matchup Text", go.transform, "");
             modeSelect.PlayerSelectMenu = playerSelect;
-            Button("Lets Battle Button", go.transform, "LET'S BATTLE!").onClick.AddListener(() =>
-            {
-                ProCamera2D.Instance.GetComponent<ProCamera2DTransitionsFX>().TransitionExit();
-                SceneLoaderSystem.LoadScene(Game.instance.GetComponent<SettingsHandler>().ShowControlsOn ? "DefaultControls" : "Arena");
-            });
+            Button("Lets Battle Button", go.transform, "LET'S BATTLE!").gameObject.AddComponent<LetsBattleButtonBehaviour>();
             return go;
         }
 
-        static GameObject Settings(Transform root, GameObject mainMenu)
+        // The settings screen, for the main menu or, with its PauseSystem, for the arena's pause menu.
+        internal static GameObject Settings(Transform root, GameObject previousMenu, PauseSystem pauseSystem = null)
         {
             var go = UI("Settings", root, false);
             go.AddComponent<SettingsMenu>();
@@ -214,7 +208,8 @@ namespace Example
             reset.SfxSlider = sfxSlider.gameObject;
 
             var back = Button("Settings Back Button", t, "BACK").gameObject.AddComponent<SettingsBackButtonBehaviour>();
-            back.PreviousMenuGameObject = mainMenu;
+            back.PreviousMenuGameObject = previousMenu;
+            back.PauseSystem = pauseSystem;
             back.SettingsCanvas = go;
             back.MenuMoveClip = moveClip;
             back.MenuAcceptClip = Art.Clip("Menu Accept", 0.3f);
