@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 
 namespace Example
 {
@@ -34,13 +35,13 @@ namespace Example
                         var parts = Next().Split(':');
                         o.Players.Add(new PlayerOption { Ship = parts[0], Faction = parts.Length > 1 ? parts[1] : null });
                         break;
-                    case "--mode": o.Mode = Enum.Parse<Game.GameMode>(Next(), true); break;
+                    case "--mode": o.Mode = Name<Game.GameMode>(Next()); break;
                     case "--seconds": o.Seconds = float.Parse(Next(), CultureInfo.InvariantCulture); break;
                     case "--seed": o.Seed = int.Parse(Next(), CultureInfo.InvariantCulture); break;
                     case "--input": o.InputScript = Next(); break;
                     case "--autopilot": o.Autopilot = true; break;
                     case "--exhibition": o.Exhibition = true; break;
-                    case "--environment": o.Environment = Enum.Parse<Game.Environment>(Next(), true); break;
+                    case "--environment": o.Environment = Name<Game.Environment>(Next()); break;
                     default:
                         if (args[i].StartsWith("--")) throw new ArgumentException("unknown option " + args[i]);
                         o.Scene = args[i];
@@ -49,5 +50,10 @@ namespace Example
             }
             return o;
         }
+
+        // A defined name only: Enum.Parse would also take a number.
+        static T Name<T>(string value) where T : struct, Enum =>
+            Enum.GetNames<T>().Contains(value, StringComparer.OrdinalIgnoreCase) ? Enum.Parse<T>(value, true)
+                : throw new ArgumentException("unknown " + typeof(T).Name + " " + value);
     }
 }

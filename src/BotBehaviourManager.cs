@@ -128,9 +128,10 @@ public class BotBehaviourManager : MonoBehaviour
             var shield = collider.GetComponent<ShieldBehaviour>();
             var shipBody = collider.GetComponent<ShipBodyBehaviour>();
 
-            // Shields and bodies of bot ships count as threats; human ships are not avoided here.
+            // Shields and bodies of other bot ships count as threats; this bot's own ship and human
+            // ships are not avoided here.
             if (shield || shipBody)
-                if (collider.GetComponentInParent<ShipBehaviour>().IsBot)
+                if (collider.GetComponentInParent<ShipBehaviour>().IsBot && collider.GetComponentInParent<ShipBehaviour>() != _shipBehaviour)
                 {
                     _botMoveBehaviour.SetBoostEvade(collider.transform.position);
                 }

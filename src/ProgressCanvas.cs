@@ -94,6 +94,9 @@ public class ProgressCanvas : MonoBehaviour {
     }
 
     private bool WriteCurrentProgress() {
+        // Tweens start from the previous total, so the bar animates only this run's gain, and the
+        // next unlock is the one above it.
+        _currentIteratingXP = _progressHandler.OldXP;
         var nextUnlockEarned =
             _progressHandler.FindNextUnlock( ( int ) _currentIteratingXP );
         // On this returned value the unlock key is shown as the label and no animation runs.
@@ -102,8 +105,6 @@ public class ProgressCanvas : MonoBehaviour {
             return false;
         }
         XPLabelText.text = string.Format( "{0}", _progressHandler.OldXP );
-        // Tweens start from the previous total, so the bar animates only this run's gain.
-        _currentIteratingXP = _progressHandler.OldXP;
         _updateUnlockTextBoxes( nextUnlockEarned );
 
         return true;

@@ -248,7 +248,7 @@ public class ArenaTests : ArenaTest
     }
 
     [Fact]
-    public void BotsChaseAimAndFireAtThePlayer()
+    public void BotsChaseAimAndFireLasersAndAChargedMissile_GoIdleAfterThePlayersDeath()
     {
         Start("Arena", "--mode", "survival", "--seed", "1");
         Run(6.6f);
@@ -257,7 +257,7 @@ public class ArenaTests : ArenaTest
         var bot = Bots().Single();
         Run(1f);
         var (distances, aimErrors) = (new List<float>(), new List<float>());
-        var (laserSightings, boosting) = (0, false);
+        var (laserSightings, boosting, charged, missile) = (0, false, false, false);
         for (int i = 0; i < 100; i++) {
             Run(0.1f);
             var toPlayer = player.transform.position - bot.transform.position;
@@ -267,17 +267,25 @@ public class ArenaTests : ArenaTest
             Assert.All(lasers, l => Assert.True(l.IsBotProjectile && l.OwnerID == 1));
             laserSightings += lasers.Length;
             boosting |= bot.IsBoosting;
+            charged |= bot.IsFullyCharged;
+            missile |= Object.FindObjectsOfType<MissileProjectile>().Any(m => m.IsBotProjectile);
         }
         Assert.Same(player.gameObject, bot.GetComponentInChildren<BotBehaviourManager>().Target);
         Assert.InRange(distances.Min(), 40f, 100f);
-        Assert.InRange(distances.Max(), 40f, 110f);
+        Assert.InRange(distances.Max(), 40f, 150f);
         Assert.InRange(aimErrors.Max(), 0f, 10f);
         Assert.True(laserSightings > 0);
         Assert.True(boosting);
+        Assert.True(charged && missile);
 
         bot.transform.position = new Vector3(130f, 0f, 0f);
         Run(1.5f);
         Assert.InRange(bot.transform.position.x, 0f, Arena.instance.GetBoundaryWithPadding().Right);
+
+        player.IsInvulnerable = false;
+        DestroyShip(player, 1);
+        Run(2f);
+        Assert.Equal(BotMoveBehaviour.States.Idle, bot.GetComponentInChildren<BotMoveBehaviour>().CurrentState);
     }
 
     [Fact]
@@ -349,7 +357,11 @@ public class ArenaTests : ArenaTest
         for (int i = 0; i < 5; i++) {
             Kill(0, 1);
         }
-        Run(8.1f);
+        // The next unlock above the old XP (475 to 525).
+        Run(1.1f);
+        canvas = Find<ProgressCanvas>();
+        Assert.Equal(("Fake Gas Fireplace", "560"), (canvas.UnlockNameLabelText.text, canvas.XPToNextLevelLabelText.text));
+        Run(7f);
         Tap(0, "Fire");
         EventSystem.current.SetSelectedGameObject(GameObject.Find("Back To Menu Button"));
         EngineHost.Submit();

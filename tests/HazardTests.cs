@@ -193,8 +193,8 @@ public class HazardTests : HazardTest
     [Fact]
     public void Achievements_TheFirstBotKillInSurvivalUnlocksItsAchievementOnce()
     {
-        Start("Arena", "--mode", "survival", "--seed", "3", "--autopilot");
-        Run(10f);
+        StartSurvivalAndDestroyTheFirstBot();
+        Run(0.1f);
         Assert.Single(LinesOf("BotKillAwardedEvent"));
         Assert.True(Achieved("FIRST_BOT_KILL"));
         Assert.False(Achieved("BOT_KILLS_100"));
@@ -204,9 +204,10 @@ public class HazardTests : HazardTest
     [Fact]
     public void Leaderboard_TheRankTablesShowTheUploadedScoreAndEmptyRows_RevealedRowByRow()
     {
-        Start("Arena", "--mode", "survival", "--seed", "2", "--autopilot");
-        Run(22.6f);
-        Assert.Single(LinesOf("SurvivalGameFinishedEvent"));
+        var player = StartSurvivalAndDestroyTheFirstBot();
+        player.IsInvulnerable = false;
+        DestroyShip(player, 1);
+        Run(5.4f);
         var canvas = Find<SurvivalScoreCanvas>();
         foreach (var table in new[] { canvas.Top5GlobalRankTable, canvas.NearPlayerGlobalRankTable }) {
             Assert.Equal(new[] { "#1", "Player", canvas.TotalText.text }, Cells(table.RankTableRows[0]).Select(t => t.text));
