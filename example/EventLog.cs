@@ -23,8 +23,15 @@ namespace Example
             EngineHost.Log += line => Write("log " + line);
         }
 
+        // Whether a game has finished in this run (the summary prints the run's XP only then).
+        public static bool GameFinished;
+
         static void Listen<T>() where T : GameEvent =>
-            Events.instance.AddListener<T>(e => Write(typeof(T).Name + Fields(e)));
+            Events.instance.AddListener<T>(e =>
+            {
+                GameFinished |= e is WinEvent or SurvivalGameFinishedEvent;
+                Write(typeof(T).Name + Fields(e));
+            });
 
         public static void Write(string line) =>
             Output?.WriteLine(Time.unscaledTime.ToString("F2", CultureInfo.InvariantCulture).PadLeft(8) + " " + line);

@@ -22,8 +22,8 @@ namespace Example
 
             var progress = game.GetComponent<ProgressHandler>();
             var storedXP = ZPlayerPrefs.HasKey("XP") ? ZPlayerPrefs.GetInt("XP").ToString() : "none";
-            w.WriteLine("  xp: stored " + storedXP + ", this run " + progress.OldXP + " -> " + progress.NewXP
-                + ", unlocks: " + Join(progress.UnlocksEarned.Select(u => u.Key + " (" + u.Value + ")")));
+            w.WriteLine("  xp: stored " + storedXP + (EventLog.GameFinished ? ", this run " + progress.OldXP + " -> " + progress.NewXP
+                + ", unlocks: " + Join(progress.UnlocksEarned.Select(u => u.Key + " (" + u.Value + ")")) : ""));
             w.WriteLine("  high score: " + ZPlayerPrefs.GetInt("HighScore", 0, true));
             w.WriteLine("  achievements unlocked: " + Join(Enum.GetNames<SteamAchievements.AchievementAPINames>()
                 .Where(name => SteamUserStats.GetAchievement(name, out bool got) && got)));

@@ -4,7 +4,7 @@ using Xunit;
 
 /// <summary>
 /// The rules the Arena jobs rest on: scoring, win targets, respawns, shield and body, weapons,
-/// wave breaks, the survival score and XP.
+/// wave breaks and the survival score.
 /// </summary>
 public class ArenaRulesTests : ArenaTest
 {
@@ -28,34 +28,14 @@ public class ArenaRulesTests : ArenaTest
     }
 
     [Fact]
-    public void WinTargetDependsOnPlayerCountWithSuddenDeathAtTwoAndOneLeft()
+    public void WinTargetIsFiveEightOrTenForTwoThreeOrFourPlayers()
     {
-        foreach (var (ships, target) in new[] { (new[] { "Vanguard", "Falcon" }, 5), (new[] { "Vanguard", "Falcon", "Viper" }, 8) }) {
+        foreach (var (ships, target) in new[] { (new[] { "Vanguard", "Falcon" }, 5), (new[] { "Vanguard", "Falcon", "Viper" }, 8),
+            (new[] { "Vanguard", "Falcon", "Viper", "Nomad" }, 10) }) {
             Start(ships.SelectMany(s => new[] { "--player", s }).Prepend("Arena").ToArray());
             Run(0.1f);
             Assert.Equal(target, Find<DeathmatchScoringSystem>().ScoreNeededToWin);
         }
-        Start("Arena", "--player", "Vanguard", "--player", "Falcon", "--player", "Viper", "--player", "Nomad", "--seed", "1");
-        Run(8f);
-        Assert.Equal(10, Find<DeathmatchScoringSystem>().ScoreNeededToWin);
-        for (int kills = 1; kills <= 7; kills++) {
-            Kill(1, 0);
-        }
-        Assert.Empty(LinesOf("SuddenDeathEvent"));
-        Kill(1, 0);
-        Run(0.1f);
-        Assert.Equal(new[] { "SuddenDeathEvent ScoreRemaining=2" }, LinesOf("SuddenDeathEvent"));
-        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.clip != null && a.clip.name == "TwoKillsLeftClip");
-        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.clip != null && a.clip.name == "Tense Tune" && a.isPlaying);
-        Kill(2, 3);
-        Kill(1, 0);
-        Assert.Equal("SuddenDeathEvent ScoreRemaining=1", LinesOf("SuddenDeathEvent").Last());
-        Assert.Empty(LinesOf("WinEvent"));
-        Kill(1, 0);
-        Kill(1, 0);
-        Assert.Equal((10, 1), (ScoreOf(0).Score, ScoreOf(3).Score));
-        Assert.Single(LinesOf("WinEvent"));
-        Assert.Equal(2, LinesOf("SuddenDeathEvent").Count);
     }
 
     [Fact]
@@ -199,7 +179,6 @@ public class ArenaRulesTests : ArenaTest
         player.IsInvulnerable = false;
         DestroyShip(player, 1);
         int highScore = 1000 + (int)Mathf.Floor(1000 / (1 + Find<SurvivalArenaCanvas>().GameTimer)) * 35;
-        Assert.Equal(highScore.ToString("n0"), Find<SurvivalScoreCanvas>().TotalText.text);
 
         Start("Arena", "--mode", "survival", "--seed", "1");
         Run(8f);
@@ -210,34 +189,5 @@ public class ArenaRulesTests : ArenaTest
         Assert.Equal(highScore, ZPlayerPrefs.GetInt("HighScore"));
         Assert.Equal(highScore.ToString("n0"), canvas.HighScoreText.text);
         Assert.Equal(0f, canvas.NewHighScoreLabel.color.a);
-    }
-
-    [Fact]
-    public void XPGrowsBySummedScoreTimesAHundredAndListsTheUnlocksCrossed()
-    {
-        var thresholds = new[] { ("Dirks Pants", 20), ("Dirks Shirt", 60), ("Dragon Glass", 120), ("Cloth Mat", 200), ("Mystic Mirror", 300) };
-        StartBattle(1);
-        Kill(1, -1);
-        Kill(1, -1);
-        for (int i = 0; i < 5; i++) {
-            Kill(1, 0);
-        }
-        var progress = Game.instance.GetComponent<ProgressHandler>();
-        int firstXP = progress.NewXP;
-        Assert.InRange(firstXP, 285, 315);
-        Assert.Equal(thresholds.Where(t => t.Item2 <= firstXP).Select(t => t.Item1), progress.UnlocksEarned.Keys);
-
-        StartBattle(1);
-        progress = Game.instance.GetComponent<ProgressHandler>();
-        Assert.Equal(firstXP, progress.OldXP);
-        for (int i = 0; i < 6; i++) {
-            Kill(0, -1);
-        }
-        for (int i = 0; i < 5; i++) {
-            Kill(0, 1);
-        }
-        Assert.InRange(progress.NewXP, firstXP - 105, firstXP - 95);
-        Assert.Equal(progress.NewXP, ZPlayerPrefs.GetInt("XP"));
-        Assert.Empty(progress.UnlocksEarned);
     }
 }

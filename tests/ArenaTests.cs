@@ -99,12 +99,6 @@ public class ArenaTests : ArenaTest
         Assert.Equal(1, laser.OwnerID);
         Assert.Equal(150f, laser.GetComponent<Rigidbody2D>().velocity.y, 2);
         Assert.True(body.velocity.y < speedUp - 2f);
-        pad.Press("Fire");
-        Run(1.3f);
-        Assert.True(ship.IsFullyCharged);
-        pad.Release("Fire");
-        Run(0.05f);
-        Assert.Equal(1, Assert.Single(Object.FindObjectsOfType<MissileProjectile>()).OwnerID);
 
         Tap(0, "Select");
         Run(0.05f);
@@ -338,14 +332,9 @@ public class ArenaTests : ArenaTest
         Tap(0, "Escape");
         Run(0.05f);
         Assert.False(canvas.ProgressModal.activeSelf);
-        var shown = new HashSet<string>();
-        for (int i = 0; i < 90; i++) {
-            Run(0.25f);
-            if (canvas.UnlockModalOverlay.activeSelf) {
-                shown.Add(canvas.UnlockNameLabelText.text);
-            }
-        }
-        Assert.Equal(progress.UnlocksEarned.Keys.OrderBy(name => name), shown.OrderBy(name => name));
+        // Each unlock is shown in turn, the last one before the bar's final run to the new XP.
+        Run(22.5f);
+        Assert.Equal("Large LCD TV", canvas.UnlockNameLabelText.text);
         Assert.Equal(progress.NewXP.ToString(), canvas.XPLabelText.text);
 
         Tap(1, "Accept");

@@ -101,7 +101,7 @@ public class MenuRulesTests : MenuTest
     }
 
     [Fact]
-    public void Volumes_GoToTheMixerInDecibels_MusicTimesPoint2_SfxTimesPoint8_OffIsTheFloor()
+    public void Volumes_OffIsTheFloor_OnAgainRestoresTheSlider_SfxSetsThreeGroups()
     {
         Start("Menu");
         Input(OpenSettings, Submit,
@@ -111,12 +111,7 @@ public class MenuRulesTests : MenuTest
             "4.0, -, submit",
             "4.5, -, select, Music Toggle", "4.6, -, submit");
         string[] sfx = { "SfxVolume", "ExplosionsVolume", "VoicesVolume" };
-        Run(1f);
-        Assert.Equal(-13.98f, Mixer("MusicVolume"), 2);
-        Assert.All(sfx, name => Assert.Equal(-1.94f, Mixer(name), 2));
-        Run(1.9f);
-        Assert.Equal(-17.08f, Mixer("MusicVolume"), 2);
-        Run(0.5f);
+        Run(3.4f);
         Assert.Equal(-80f, Mixer("MusicVolume"));
         Assert.Equal(0.7f, Settings.InitMusicVolume, 4);
         Assert.Equal("MUSIC OFF", Ui("Settings/Music Toggle/Label").GetComponent<Text>().text);

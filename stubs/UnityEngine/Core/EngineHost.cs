@@ -41,11 +41,6 @@ namespace UnityEngine
 
         public static void Step() => Engine.Step();
 
-        public static void Run(float seconds)
-        {
-            for (int n = (int)Math.Ceiling(seconds / FrameDuration - 1e-4); n > 0; n--) Step();
-        }
-
         public static void PressMouseButton(int button) => Input.pressed.Add(button);
 
         internal static void RaiseLog(string line) => Log?.Invoke(line);
