@@ -168,10 +168,11 @@ public class HazardTests : HazardTest
         Input("9, 0, Escape, tap", "9.2, -, select, Settings Button", "9.3, -, submit",
             "9.5, -, select, Music Toggle", "9.6, -, submit", "10, 1, Escape, tap", "11.5, 1, Escape, tap");
         Run(1.8f);
+        var settings = Find<PauseSystem>().transform.Find("Settings").gameObject;
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal(Game.State.Paused, Game.instance.CurrentState);
         Assert.False(Find<PauseSystem>().PauseMenu.activeSelf);
-        Assert.True(GameObject.Find("PauseSystem").transform.Find("Settings").gameObject.activeSelf);
+        Assert.True(settings.activeSelf);
         float frozen = Time.time;
         var ship = ShipOf(0).transform.position;
         Run(1f);
@@ -179,7 +180,7 @@ public class HazardTests : HazardTest
         Assert.Equal(ship, ShipOf(0).transform.position);
         Assert.Equal(Game.State.Paused, Game.instance.CurrentState);
         Assert.True(Find<PauseSystem>().PauseMenu.activeSelf);
-        Assert.False(GameObject.Find("PauseSystem").transform.Find("Settings").gameObject.activeSelf);
+        Assert.False(settings.activeSelf);
         Assert.Equal("Resume Button", EventSystem.current.currentSelectedGameObject.name);
         Assert.Equal(0, PlayerPrefs.GetInt("MusicOn"));
 
