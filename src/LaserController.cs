@@ -73,7 +73,8 @@ public class LaserController : MonoBehaviour {
     }
 
     private void OnDisable() {
-        StopCoroutine(ResetFiringState());
+        // Deactivation kills the reset coroutine, so the firing state is reset here.
+        _canFire = true;
     }
 
     // Function to be called from other scripts to spawn a bullet

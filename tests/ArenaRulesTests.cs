@@ -130,6 +130,10 @@ public class ArenaRulesTests : ArenaTest
         Assert.Equal(1, Lasers());
         Run(0.15f);
         Assert.Equal(2, Lasers());
+        // Deactivated within the cooldown and back, the ship still fires below.
+        var ship = ShipOf(1).gameObject;
+        ship.SetActive(false);
+        ship.SetActive(true);
 
         Run(2f);
         Device(1).Press("Fire");
