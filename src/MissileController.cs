@@ -235,8 +235,9 @@ public class MissileController : MonoBehaviour {
         _whenButtonHeldCoroutine = WhenButtonHeldLongEnough();
         StartCoroutine(_whenButtonHeldCoroutine);
         _shipBehaviour.IsMissileCharging = true;
-        // Effects and powerup sound start 0.25 s into the hold, and a shorter tap cancels them.
+        // Effects, powerup sound and flashing start 0.25 s into the hold, and a shorter tap cancels them.
         Invoke("_playSystems", 0.25f);
+        Invoke("_startPhaseOneFlash", 0.25f);
     }
 
     public void StopAllLoopingSFX() {
