@@ -8,6 +8,7 @@ public class ShieldBehaviour : EntityBase {
     private SpriteRenderer _spriteRenderer;
     private ShipBehaviour _shipBehaviour;
     private ShipBodyBehaviour _shipBodyBehaviour;
+    private IEnumerator _rechargeShieldCoroutine;
     private WaitForSeconds _shieldRechargeWaitTime = new WaitForSeconds(4f);
 
     public int MaxHealth = 1;
@@ -133,11 +134,14 @@ public class ShieldBehaviour : EntityBase {
     }
 
     public void StartShieldRecharge() {
-        StartCoroutine(RechargeShield());
+        _rechargeShieldCoroutine = RechargeShield();
+        StartCoroutine(_rechargeShieldCoroutine);
     }
 
     public void StopShieldRecharge() {
-        StopCoroutine(RechargeShield());
+        if (_rechargeShieldCoroutine != null) {
+            StopCoroutine(_rechargeShieldCoroutine);
+        }
     }
 
     public bool ShieldIsDown() {
