@@ -74,7 +74,9 @@ public class CriticalBehaviour : MonoBehaviour
         _currentVector.y = _playerInput.GetAxis("Move Vertical");
 
         yield return _getInputSampleRate;
-        StartCoroutine(_getInput());
+        // Kept in the field, so CancelCritical stops the current link of the chain.
+        _getInputCoroutine = _getInput();
+        StartCoroutine(_getInputCoroutine);
     }
 
     public void SetCurrentVector(Vector2 newVector)
