@@ -81,7 +81,7 @@ public class ShipBehaviour : EntityBase
 				ProCamera2D.Instance.RemoveCameraTarget(transform, 0.5f);
 			}
 		} catch {
-			return;
+			// The listener below is removed even when the camera target cannot be.
 		}
 		Events.instance.RemoveListener<KillAwardedEvent>(HandleOnKillAwarded);
 	}
