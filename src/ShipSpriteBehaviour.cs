@@ -10,6 +10,7 @@ public class ShipSpriteBehaviour : MonoBehaviour
 	FactionScriptableObject _factionScriptableObject;
 	ShipBehaviour _shipBehaviour;
 	SpriteRenderer _spriteRenderer;
+	Material _defaultMaterial;
 	int _frames = 0;
 	bool _outline = false;
 
@@ -75,10 +76,15 @@ public class ShipSpriteBehaviour : MonoBehaviour
 
 	public void SetMaterialDefault()
 	{
-		_spriteRenderer.material = DefaultMaterial;
 		// Reading .material gives this renderer its own material copy, which gets the ship's
-		// normal map.
-		_spriteRenderer.material.SetTexture("_BumpMap", _shipBehaviour.ShipScriptableObject.NormalMap);
+		// normal map. The copy is made once and reused, so repeated calls make no new ones.
+		if (_defaultMaterial == null)
+		{
+			_spriteRenderer.material = DefaultMaterial;
+			_defaultMaterial = _spriteRenderer.material;
+			_defaultMaterial.SetTexture("_BumpMap", _shipBehaviour.ShipScriptableObject.NormalMap);
+		}
+		_spriteRenderer.material = _defaultMaterial;
 		_outline = false;
 	}
 
