@@ -57,7 +57,8 @@ public class ShipBodyBehaviour : EntityBase
 			if (_shipBehaviour.IsBot && attackingShipBehaviour.IsBot) { return; }
 			LastHitPlayerID = attackingShipBehaviour.PlayerID;
 			ApplyDamage(2);
-			attackingShipBehaviour.GetComponent<MeleeController>().MeleeKills++;
+			// Only a hit that leaves the body at 0 health or below (the kill is awarded) counts.
+			if (Health < 1) { attackingShipBehaviour.GetComponent<MeleeController>().MeleeKills++; }
 		}
 		else
 		{
