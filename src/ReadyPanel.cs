@@ -63,6 +63,8 @@ public class ReadyPanel : MonoBehaviour {
 
     public void ActivateWaitingLabel() {
         if (WaitingLabel != null) {
+            // A Flash already running is stopped first, so a waiting panel runs one loop only.
+            StopAllCoroutines();
             StartCoroutine(Flash());
         }
     }
@@ -87,7 +89,9 @@ public class ReadyPanel : MonoBehaviour {
     public void DeactivateWaitingLabel() {
         // Stops Flash first so it cannot switch the label back on.
         StopAllCoroutines();
-        WaitingLabel.SetActive(false);
+        if (WaitingLabel != null) {
+            WaitingLabel.SetActive(false);
+        }
     }
 
     public void SetupShipConfig(FactionScriptableObject factionScriptableObject, ShipScriptableObject shipScriptableObject) {

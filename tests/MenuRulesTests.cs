@@ -50,6 +50,14 @@ public class MenuRulesTests : MenuTest
         Assert.Equal(PlayerPanel.State.Ready, Panel(1));
         Assert.Equal("Vanguard", Players[1].ShipScriptableObject.Name);
         Assert.True(Ui("PlayerSelectMenu").activeSelf);
+
+        // Three join, two are ready and waiting; one backs out: the other's label flashes anew (0.6 s on).
+        Start("Menu");
+        Input(Versus, Submit, "3.0, 0, Accept, tap", "3.0, 1, Accept, tap", "3.0, 2, Accept, tap",
+            "3.5, 1, Move Horizontal, 1", "3.7, 1, Move Horizontal, 0", "4.0, 0, Accept, tap", "4.0, 1, Accept, tap", "4.3, 1, Escape, tap");
+        Run(4.8f);
+        Assert.Equal((PlayerPanel.State.Ready, PlayerPanel.State.ShipSelect), (Panel(0), Panel(1)));
+        Assert.True(Ui("PlayerSelectMenu/Player 1 Panel/Ready Panel/Waiting Label").activeSelf);
     }
 
     [Fact]
@@ -94,6 +102,8 @@ public class MenuRulesTests : MenuTest
 
         Start("Menu");
         Settings.ToggleShowControls(false);
+        // A ready panel without a waiting label (it is optional) starts the round as well.
+        Ui("PlayerSelectMenu/Player 1 Panel/Ready Panel").GetComponent<ReadyPanel>().WaitingLabel = null;
         Input("2.0, -, submit", "3.0, 0, Accept, tap", "3.5, 0, Accept, tap");
         Run(5.3f);
         Assert.True(Loaded("Arena"));
