@@ -343,12 +343,12 @@ public class SteamAchievements : MonoBehaviour
 				{
 					warshipSpawningSystem.WarshipExplosionKills++;
 
-					// Counter 1 adds nothing. At 2 the 2-kill property gets +1. At 3 both get +1,
-					// so the 2-kill property has then risen by 2. Counts above 3 add nothing.
+					// Counter 1 adds nothing. At 2 the 2-kill property gets +1, at 3 the 3-kill
+					// property, so each stays at 1 even when both kills land before the next check.
+					// Counts above 3 add nothing.
 					if (warshipSpawningSystem.WarshipExplosionKills == 3)
 					{
 						_addPropertyValue(new List<Property>{
-							_properties.Find(item => item.name == AchievementAPINames.WARSHIP_EXPLOSION_2_KILLS.ToString()),
                             _properties.Find(item => item.name == AchievementAPINames.WARSHIP_EXPLOSION_3_KILLS.ToString())
 						}, 1);
 					}
@@ -366,7 +366,6 @@ public class SteamAchievements : MonoBehaviour
 					if (warshipSpawningSystem.WarshipExplosionKills == 3)
 					{
 						_addPropertyValue(new List<Property>{
-							_properties.Find(item => item.name == AchievementAPINames.WARSHIP_EXPLOSION_2_KILLS.ToString()),
 							_properties.Find(item => item.name == AchievementAPINames.WARSHIP_EXPLOSION_3_KILLS.ToString())
 						}, 1);
 					}

@@ -378,6 +378,10 @@ public class HazardRulesTests : HazardTest
         Emit(new ReflectedProjectileHitEvent(0), new MeleeKillEvent(2, 0),
             new DestroyedByMegasplosiveEvent(0, MegasplosiveSpawner.Origins.ExplosiveAsteroid));
         Assert.True(Achieved("REFLECT_SHOT") && Achieved("MELEE_2_KILLS") && Achieved("EXPLOSIVE_ASTEROID"));
+        // The warship's explosion takes three ships in one frame: both of its achievements unlock.
+        for (int i = 0; i < 3; i++) Events.instance.Emit(new DestroyedByMegasplosiveEvent(0, MegasplosiveSpawner.Origins.Warship));
+        Run(EngineHost.FrameDuration);
+        Assert.True(Achieved("WARSHIP_EXPLOSION_2_KILLS") && Achieved("WARSHIP_EXPLOSION_3_KILLS"));
 
         Emit(Enumerable.Range(0, 99).Select(_ => new BotKillAwardedEvent(1, 0)).ToArray());
         Assert.True(Achieved("FIRST_BOT_KILL"));
