@@ -74,6 +74,8 @@ public class AudioHandler : MonoBehaviour
     if (randomPitch) {
       // Stays within 5% of normal pitch.
       audioSource.pitch = UnityEngine.Random.Range(0.95f, 1.05f);
+    } else {
+      audioSource.pitch = 1f;
     }
     instance.StartCoroutine(instance._playAndRecycle(audioSource));
     return audioSource;
@@ -101,8 +103,11 @@ public class AudioHandler : MonoBehaviour
     audioSource.playOnAwake = false;
     audioSource.outputAudioMixerGroup = _getAudioGroup(audioGroup);
     audioSource.Play();
-    // Not pooled. The object is destroyed after one clip length.
-    Destroy(gameObject, clip.length);
+    // Not pooled. The object is destroyed after one clip length, unless it loops: then the caller
+    // stops and destroys it.
+    if (!loop) {
+      Destroy(gameObject, clip.length);
+    }
     return audioSource;
   }
 
@@ -118,7 +123,8 @@ public class AudioHandler : MonoBehaviour
 
   /// <summary>
   /// Fades between zero and the source's current volume. With timer 2 the step is 0.5, so the fade
-  /// takes about 2 s at timeScale 1. A fade-out leaves the volume at 0.
+  /// takes about 2 s at timeScale 1. A fade-out ends muted with the volume restored, so a later
+  /// fade-in reaches it again.
   /// </summary>
   public IEnumerator _fadeAudio(AudioSource source, float timer, bool fadeIn)
   {
@@ -135,6 +141,10 @@ public class AudioHandler : MonoBehaviour
         i += step * Time.deltaTime;
         source.volume = Mathf.Lerp(start, end, i);
         yield return null;
+      }
+      if (!fadeIn) {
+        source.mute = true;
+        source.volume = volumeFromUnityEditor;
       }
     }
   }
