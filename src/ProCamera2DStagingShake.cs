@@ -12,9 +12,8 @@ public class ProCamera2DStagingShake : MonoBehaviour {
   }
 
   void Update() {
-    if (Input.GetKey("space")) {
-      // GetKey is true on every frame the key is held, so holding past the first frame reaches the
-      // Huuuge branch while the cooldown lasts.
+    if (Input.GetKeyDown("space")) {
+      // A second press within the cooldown is a double tap.
       if (tapCooler > 0 && tapCount == 1) {
         shaker.ShakeUsingPreset("Huuuge");
         Debug.Log("Huge Shake");

@@ -11,6 +11,7 @@ public class TimeHandler : MonoBehaviour
   public static void SlowAndHold(float newSpeed, float holdDuration)
   {
     // Eases to newSpeed over 0.3 s, holds for holdDuration, then returns to 1 through ResumeSpeed.
+    // Unscaled, so a slow or zero newSpeed stretches neither the ease nor the hold.
     var sequence = DOTween.Sequence();
     sequence.Append(
       DOTween.To(
@@ -19,7 +20,7 @@ public class TimeHandler : MonoBehaviour
         newSpeed,
         0.3f
       ).SetEase(Ease.OutQuint)
-    ).Append(DOVirtual.DelayedCall(holdDuration, ResumeSpeed));
+    ).Append(DOVirtual.DelayedCall(holdDuration, ResumeSpeed)).SetUpdate(true);
   }
 
   /// <summary>

@@ -14,6 +14,8 @@ namespace UnityEngine
 
         public static bool GetKey(string name) => false;
 
+        public static bool GetKeyDown(string name) => false;
+
         public static bool GetKey(KeyCode key) => false;
 
         internal static void BeginFrame()
