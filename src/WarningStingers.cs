@@ -73,13 +73,16 @@ public class WarningStingers : MonoBehaviour {
     foreach (Rewired.Player rePlayer in Rewired.ReInput.players.Players) {
       if (rePlayer.GetAnyButtonDown()) {
         _transitionToNextScene();
+        return;
       }
     }
   }
 
   private void _transitionToNextScene() {
-    // Clearing the flag stops polling, so later input cannot start the transition again.
+    // Clearing the flag stops polling, so later input cannot start the transition again, and the
+    // timed call is cancelled for the same reason.
     _canMoveToNextScene = false;
+    CancelInvoke("_transitionToNextScene");
 
     StingersBloomCameraEffect.UpBloom();
     StingersBlurCameraEffect.RaiseBlur();

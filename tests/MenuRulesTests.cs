@@ -198,6 +198,12 @@ public class MenuRulesTests : MenuTest
         Run(0.4f);
         Assert.True(Loaded("Menu"));
 
+        // Input shortly before the timer is due: the timer does not start the transition once more.
+        Start("Warning");
+        Input("14.3, 1, Accept, tap");
+        Run(14.9f);
+        Assert.Single(Object.FindObjectsOfType<AudioSource>(), a => a.clip.name == "Boost Impulse");
+
         Start("DefaultControls");
         Run(6.9f);
         Assert.False(Loaded("Arena"));
