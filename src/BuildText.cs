@@ -51,6 +51,7 @@ public class BuildText : MonoBehaviour
     process.Start();
     _strCommitCount = process.StandardOutput.ReadToEnd();
     process.WaitForExit();
+    process.Dispose();
 
     if (string.IsNullOrEmpty(_strCommitCount)) {
       UnityEngine.Debug.LogError("UNABLE TO GET BRANCH COMMIT COUNT");

@@ -61,8 +61,8 @@ public class MusicToggleBehaviour : MonoBehaviour, IMoveHandler {
     if (eventData.moveDir == MoveDirection.Down) {
       AudioHandler.PlayClip(MenuMoveClip, 0.3f);
     }
-    // Left and right step the music slider instead of changing the toggle.
-    if (horizontalMove) {
+    // Left and right step the music slider instead of changing the toggle, while music is on.
+    if (horizontalMove && _settingsHandler.MusicOn) {
       _musicSliderBehaviour.ChangeValue(eventData.moveDir);
     }
   }

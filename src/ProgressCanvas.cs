@@ -164,19 +164,21 @@ public class ProgressCanvas : MonoBehaviour {
                 var sequence = DOTween.Sequence()
                     .PrependInterval( 1.35f )
                     .Append( rectTransform.DOAnchorPosY( -400, 0.52f ).SetEase( Ease.InBack ) )
-                    .Append( image.DOFade( 0, 0.6f ) ) ;
+                    .Append( image.DOFade( 0, 0.6f ) )
+                    .OnComplete( () => UnlockModalOverlay.SetActive( false ) ) ;
                 ;
             } );
-        // This wait, not the tween sequence, sets how long each unlock holds the loop.
+        // This wait, not the tween sequence, sets how long each unlock holds the loop; the sequence
+        // hides the overlay once its fade is done.
         yield return _showUnlockWaitTime;
-        UnlockModalOverlay.SetActive( false );
     }
 
     private void _determineProgress() {
         _progressHandler = Game.instance.GetComponent<ProgressHandler>();
         var scoreHigherThanLastRun = WriteCurrentProgress();
+        // The new XP is worked out and saved even when every unlock is already acquired.
+        _unlocksToShow = _progressHandler.FindUnlocksEarned( _scoreList );
         if( scoreHigherThanLastRun ) {
-            _unlocksToShow = _progressHandler.FindUnlocksEarned( _scoreList );
             StartCoroutine( _progressBarAnimations() );
         }
     }

@@ -35,7 +35,8 @@ public class SfxSliderBehaviour: MonoBehaviour {
       _sfxSlider.value += 0.1f;
     }
 
-    HandleValueChanged(_sfxSlider.value);
+    // A changed value has already reached HandleValueChanged through the slider's listener.
+    _settingsHandler.AdjustSfxVolume(_sfxSlider.value);
   }
 
   /// <summary>

@@ -63,8 +63,8 @@ public class SfxToggleBehaviour : MonoBehaviour, IMoveHandler {
     if (verticalMove) {
       AudioHandler.PlayClip(MenuMoveClip, 0.3f);
     }
-    // Left and right step the SFX slider; up and down only play the move clip.
-    if (horizontalMove) {
+    // Left and right step the SFX slider while SFX is on; up and down only play the move clip.
+    if (horizontalMove && _settingsHandler.SfxOn) {
       _sfxSliderBehaviour.ChangeValue(eventData.moveDir);
     }
   }

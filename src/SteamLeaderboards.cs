@@ -171,7 +171,10 @@ public class SteamLeaderboards: MonoBehaviour{
 		// Create the delegate that invokes methods for the timer.
 		System.Threading.TimerCallback timerDelegate =	new System.Threading.TimerCallback(timer1_Tick);
 	  
-		// Create a timer that fires immediately and every 1000 ms.
+		// Create a timer that fires immediately and every 1000 ms. The one it replaces is disposed.
+		if (timer1 != null) {
+			timer1.Dispose();
+		}
 		timer1 = new System.Threading.Timer(timerDelegate, null, 0, 1000);
 	}
 

@@ -20,8 +20,8 @@ public class TextWriter : MonoBehaviour {
   }
 
   private void Start() {
-    StartCoroutine(TextScroll());
     _isTyping = true;
+    StartCoroutine(TextScroll());
   }
 
   private void Update() {
