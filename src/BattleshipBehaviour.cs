@@ -53,6 +53,7 @@ public class BattleshipBehaviour : EntityBase, IDamageable
     {
         _polygonCollider.enabled = true;
         _spriteRenderer.sprite = BattleshipHealthySprite;
+        _megasplosivesSpawned = false;
 
         _startingHealth = _calculateWarshipStartingHealth();
         SetHealth(_startingHealth);
@@ -179,8 +180,8 @@ public class BattleshipBehaviour : EntityBase, IDamageable
       if (shipBehaviour && shipBehaviour.IsInMelee)
       {
           _playWarshipHitSfx();
-        _applyMeleeDamage(other);
         LastHitPlayerID = shipBehaviour.PlayerID;
+        _applyMeleeDamage(other);
         return;
       }
 
@@ -229,7 +230,7 @@ public class BattleshipBehaviour : EntityBase, IDamageable
 
         if (!_megasplosivesSpawned)
         {
-            StopCoroutine(_fireCoroutine);
+            if (_fireCoroutine != null) StopCoroutine(_fireCoroutine);
             StartCoroutine(_randomMegasplosives());
         }
         _megasplosivesSpawned = true;

@@ -219,9 +219,17 @@ public class HazardRulesTests : HazardTest
         warship.ApplyDamage(warship.Health - (int)(full * 0.3f));
         Assert.Same(warship.BattleshipDamaged2Sprite, sprite.sprite);
 
-        // The last hit is player 1's, as a laser would record it.
-        warship.LastHitPlayerID = 1;
-        warship.ApplyDamage(warship.Health);
+        // Player 0's laser hit last; in the warship's first 25 s, player 1's melee dash (13) kills it.
+        warship.LastHitPlayerID = 0;
+        warship.ApplyDamage(warship.Health - 13);
+        var ship = ShipOf(1);
+        Device(1).SetAxis("Aim Horizontal", 1f);
+        Device(1).Press("Fire");
+        Run(1.3f);
+        ship.transform.position = warship.transform.position - new Vector3(24.5f, 0f, 0f);
+        Device(1).Press("Boost");
+        RunUntil(() => warship.Health > 0 ? null : warship, 0.3f);
+        Place(ship, 0f, 0f);
         Assert.Same(warship.BattleshipDestroyedSprite, sprite.sprite);
         Assert.False(warship.GetComponent<PolygonCollider2D>().enabled);
         var blasts = new List<(float Time, Megasplosive Blast)>();

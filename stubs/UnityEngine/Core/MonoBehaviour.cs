@@ -31,7 +31,8 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine)
         {
-            if (routine != null && routine.owner == this) Coroutines.Stop(routine);
+            if (routine == null) throw new System.NullReferenceException("routine is null");
+            if (routine.owner == this) Coroutines.Stop(routine);
         }
 
         public void StopAllCoroutines() => Coroutines.StopAll(this);
