@@ -445,15 +445,16 @@ public class Asteroid : EntityBase, IDamageable
         {
             _smallAsteroidCircleCollider = gameObject.AddComponent<CircleCollider2D>();
             _smallAsteroidCircleCollider.radius = Type.ColliderRadius;
-            // For regular small asteroids the main collider becomes a trigger that ignores every
-            // Player-tagged collider, while the added solid collider of the same radius takes over
-            // physical contact.
+            // For regular small asteroids the main collider becomes a trigger, while the added solid
+            // collider of the same radius takes over physical contact; both ignore every
+            // Player-tagged collider.
             _circleCollider.isTrigger = true;
             var players = GameObject.FindGameObjectsWithTag("Player");
             
             foreach (var player in players)
             {
                 Physics2D.IgnoreCollision(_circleCollider, player.GetComponent<Collider2D>());
+                Physics2D.IgnoreCollision(_smallAsteroidCircleCollider, player.GetComponent<Collider2D>());
             }
         }
     }
@@ -461,7 +462,7 @@ public class Asteroid : EntityBase, IDamageable
     private void _instantiateAsteroidHitPS(Vector3 otherPosition)
     {
         Instantiate(AsteroidHitParticleSystem, otherPosition,
-            Quaternion.AngleAxis(Vector3.Angle(transform.position, otherPosition) * 57.29578f, Vector3.right));
+            Quaternion.AngleAxis(Vector3.Angle(transform.position, otherPosition), Vector3.right));
     }
     
     private void _playSounds()
@@ -537,8 +538,11 @@ public class Asteroid : EntityBase, IDamageable
     
     private void _setRigidbodyProperties(bool startWithRandomVelocity)
     {
-        _rigidbody.mass = Type.Mass;
-        _rigidbody.angularDrag = Type.AngularDrag;
+        if (!IsIndestructible)
+        {
+            _rigidbody.mass = Type.Mass;
+            _rigidbody.angularDrag = Type.AngularDrag;
+        }
 
         if (startWithRandomVelocity)
         {

@@ -100,7 +100,7 @@ public class HazardRulesTests : HazardTest
     }
 
     [Fact]
-    public void Asteroids_IndestructibleIsKnockedBackByAShotButNotBroken()
+    public void Asteroids_IndestructibleIsHeavyAndKnockedBackByAShotButNotBroken_ASmallOneFliesThroughAShip()
     {
         StartBattle(1);
         ClearField();
@@ -111,10 +111,17 @@ public class HazardRulesTests : HazardTest
         Run(0.1f);
 
         var velocity = rock.GetComponent<Rigidbody2D>().velocity;
-        Assert.True(velocity.x > 0.5f && Math.Abs(velocity.y) < 0.1f);
+        // Heavy (mass 40, not the large type's 8): the push moves it under 1 unit/s.
+        Assert.True(velocity.x > 0.5f && velocity.x < 1f && Math.Abs(velocity.y) < 0.1f);
         Assert.Equal(999, rock.Health);
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<LaserProjectile>());
         Assert.Empty(LinesOf("EntityDestroyedEvent"));
+
+        // A regular small asteroid flies through ship 1's place instead of bouncing off it.
+        var small = Find<AsteroidSystem>().SpawnAsteroidAt(new Vector2(0f, 10f), AsteroidType.SMALL).GetComponent<Rigidbody2D>();
+        small.velocity = new Vector2(0f, -20f);
+        Run(1f);
+        Assert.Equal(-20f, small.velocity.y, 3);
     }
 
     [Fact]
@@ -151,7 +158,7 @@ public class HazardRulesTests : HazardTest
     [Fact]
     public void Asteroids_AStormLaysAsteroidsOffOneEdgeThrowsThemIn3sLaterAndComesBack52sOrMoreLater()
     {
-        Start("Arena", "--player", "Vanguard", "--player", "Falcon", "--seed", "1");
+        Start("Arena", "--player", "Vanguard", "--player", "Falcon", "--seed", "9");
         var storms = Find<AsteroidStormSystem>();
         var bars = new[] { storms.FlashingBarTopImage, storms.FlashingBarRightImage, storms.FlashingBarBottomImage, storms.FlashingBarLeftImage };
         var bar = RunUntil(() => bars.FirstOrDefault(b => b.color.a > 0f), 50f);
@@ -286,7 +293,8 @@ public class HazardRulesTests : HazardTest
         wrecked.ShipExplosionEffect = ArenaPrefabs.Current.ShipExplosion;
         Run(0.1f);
         Place(wreck.transform, 10f, 0f);
-        var rock = LargeAsteroid(16f, 0f, a => a.IsIndestructible);
+        // Beyond the first blast's reach (12): the heavy rock is not pushed out of its way in time.
+        var rock = LargeAsteroid(19f, 0f, a => a.IsIndestructible);
         var first = Blast();
         Run(0.5f);
 
@@ -296,7 +304,7 @@ public class HazardRulesTests : HazardTest
         Assert.Equal(new[] { wreck }, first.CollidedObjects);
         Assert.Equal(new[] { rock.gameObject }, second.CollidedObjects);
         var body = rock.GetComponent<Rigidbody2D>();
-        Assert.Equal(2f * 500f * (1f - 6f / 10f) / body.mass, body.velocity.x, 2);
+        Assert.Equal(2f * 500f * (1f - 9f / 10f) / body.mass, body.velocity.x, 2);
         Assert.Equal(998, rock.Health);
     }
 

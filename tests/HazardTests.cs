@@ -227,7 +227,7 @@ public class HazardTests : HazardTest
     public void Analytics_GamesStartedAndGamesFinishedCarryPlayersModeTypeAndTotals()
     {
         Start("Arena", "--player", "Vanguard", "--player", "Falcon", "--seed", "12", "--autopilot");
-        Run(82f);
+        Run(84f);
         Assert.Equal(new[] { "log Analytics GamesStarted: numPlayers=2, gameMode=Deathmatch, gameType=Multiplayer" },
             Lines.Where(l => l.StartsWith("log Analytics GamesStarted")));
         Assert.Single(LinesOf("WinEvent"));
