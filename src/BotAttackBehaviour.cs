@@ -63,7 +63,7 @@ public class BotAttackBehaviour : MonoBehaviour
         }
 
         // Restarts itself, so the action runs every 0.3 s for as long as the object is active.
-        yield return StartCoroutine(_invokeCurrentStateAction());
+        StartCoroutine(_invokeCurrentStateAction());
     }
 
     private IEnumerator _decideAttack()
@@ -121,7 +121,7 @@ public class BotAttackBehaviour : MonoBehaviour
             FireMelee();
         }
 
-        yield return StartCoroutine(_decideAttack());
+        StartCoroutine(_decideAttack());
     }
 
     private void FireLaser()
@@ -187,6 +187,6 @@ public class BotAttackBehaviour : MonoBehaviour
             _setStateAction();
         }
 
-        yield return StartCoroutine(_updateCurrentStateAction());
+        StartCoroutine(_updateCurrentStateAction());
     }
 }

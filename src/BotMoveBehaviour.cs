@@ -208,7 +208,7 @@ public class BotMoveBehaviour : MonoBehaviour
 
         // Applied on every pass, so the last move vector keeps being sent when no action ran.
         _applyMoveVector();
-        yield return StartCoroutine(_invokeCurrentStateAction());
+        StartCoroutine(_invokeCurrentStateAction());
     }
 
     private void _setCriticalChase()
@@ -279,7 +279,7 @@ public class BotMoveBehaviour : MonoBehaviour
         // Kept in the field so HandleOnSurvivalGameFinishedEvent stops the newest pass of the
         // loop.
         _updateCurrentStateActionCoroutine = _updateCurrentStateAction();
-        yield return StartCoroutine(_updateCurrentStateActionCoroutine);
+        StartCoroutine(_updateCurrentStateActionCoroutine);
     }
 
     private void HandleOnSurvivalGameFinishedEvent(SurvivalGameFinishedEvent e)

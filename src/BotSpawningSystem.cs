@@ -119,8 +119,9 @@ public class BotSpawningSystem : MonoBehaviour
 	}
 
 	void HandleOnPlayerDestroyed(PlayerDestroyedEvent e) {
-		// Once a player dies, spawning and polling stop for good.
-		StopAllCoroutines();
+		// Once a player dies, spawning and polling stop for good: OnDisable stops the coroutines
+		// and drops the listeners, so a later bot kill starts no break or wave.
+		enabled = false;
 	}
 
 	void HandleOnBotDestroyed(BotDestroyedEvent e) {
