@@ -85,8 +85,7 @@ public class BotMoveBehaviour : MonoBehaviour
 
     private void Boost()
     {
-        _newVector.Normalize();
-        var difference = _newVector - transform.position;
+        var difference = (_newVector - transform.position).normalized;
 
         _boostController.SetFireBoost(difference);
         // One boost per request, then back to chasing.
@@ -98,11 +97,10 @@ public class BotMoveBehaviour : MonoBehaviour
         int directionX = 0;
         int directionY = 0;
 
-        _incomingAttackerVector.Normalize();
-        var difference = _incomingAttackerVector - transform.position;
+        var difference = (_incomingAttackerVector - transform.position).normalized;
 
         // Half the time both angles stay 0 and the boost follows the unrotated vector; otherwise
-        // the vector is turned by the chosen angles.
+        // the vector is turned in the plane by the sum of the chosen angles.
         if (Random.Range(0, 2) == 0)
         {
             if (Random.Range(0, 2) == 0)
@@ -117,7 +115,7 @@ public class BotMoveBehaviour : MonoBehaviour
             }
         }
 
-        difference = Quaternion.Euler(directionY, directionX, 0) * difference;
+        difference = Quaternion.Euler(0, 0, directionX + directionY) * difference;
         _boostController.SetFireBoost(difference);
 
         // The state stays BoostEvade until this 0.2 to 1.2 s delay ends, so each 0.3 s invoke pass
@@ -147,7 +145,7 @@ public class BotMoveBehaviour : MonoBehaviour
         }
         else if (distanceToTargetShip < 50)
         {
-            SetBoostEvade(difference);
+            SetBoostEvade(_botBehaviourManager.Target.transform.position);
         }
 
         _moveVector = difference;

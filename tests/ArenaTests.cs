@@ -265,7 +265,7 @@ public class ArenaTests : ArenaTest
             missile |= Object.FindObjectsOfType<MissileProjectile>().Any(m => m.IsBotProjectile);
         }
         Assert.Same(player.gameObject, bot.GetComponentInChildren<BotBehaviourManager>().Target);
-        Assert.InRange(distances.Min(), 40f, 100f);
+        Assert.InRange(distances.Min(), 0f, 100f);
         Assert.InRange(distances.Max(), 40f, 150f);
         Assert.InRange(aimErrors.Max(), 0f, 10f);
         Assert.True(laserSightings > 0);
@@ -275,6 +275,20 @@ public class ArenaTests : ArenaTest
         bot.transform.position = new Vector3(130f, 0f, 0f);
         Run(1.5f);
         Assert.InRange(bot.transform.position.x, 0f, Arena.instance.GetBoundaryWithPadding().Right);
+
+        // Held 30 units from its target, the bot boost-evades straight at it or turned 65 to 125
+        // degrees in the plane; then 130 units away it goes back to chasing.
+        var turns = new List<float>();
+        for (int i = 0; i < 640; i++) {
+            bool near = i % 160 < 70;
+            Place(bot, near ? 40f : -60f, 0f);
+            Place(player, 70f, 0f);
+            Run(1f / 60f);
+            var velocity = bot.GetComponent<Rigidbody2D>().velocity;
+            if (near && velocity.magnitude > 75f) turns.Add(Vector3.Angle(velocity, Vector3.right));
+        }
+        Assert.All(turns, a => Assert.True(a < 1f || (a > 60f && a < 130f), "turned " + a));
+        Assert.Contains(turns, a => a > 60f);
 
         player.IsInvulnerable = false;
         DestroyShip(player, 1);
