@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The Arena jobs (11-20 of JOBS.md), one test each.
+/// The Arena's jobs, one test each.
 /// </summary>
 public class ArenaTests : ArenaTest
 {
@@ -283,7 +283,7 @@ public class ArenaTests : ArenaTest
             bool near = i % 160 < 70;
             Place(bot, near ? 40f : -60f, 0f);
             Place(player, 70f, 0f);
-            Run(1f / 60f);
+            Run(EngineHost.FrameDuration);
             var velocity = bot.GetComponent<Rigidbody2D>().velocity;
             if (near && velocity.magnitude > 75f) turns.Add(Vector3.Angle(velocity, Vector3.right));
         }

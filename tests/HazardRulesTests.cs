@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules and error paths behind the Arena's hazards and services (jobs 21-29).
+/// The rules and error paths behind the Arena's hazards and services.
 /// </summary>
 public class HazardRulesTests : HazardTest
 {

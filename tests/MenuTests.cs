@@ -31,7 +31,7 @@ public abstract class MenuTest : GameTest
 }
 
 /// <summary>
-/// One test per Menu-side job (1-10 of JOBS.md).
+/// One test per Menu-side job.
 /// </summary>
 public class MenuTests : MenuTest
 {
