@@ -20,7 +20,7 @@ public abstract class ArenaTest : GameTest
     protected void Tap(int device, string action)
     {
         Device(device).Press(action);
-        Run(0.1f);
+        Run(Example.InputScript.TapLength);
         Device(device).Release(action);
     }
 

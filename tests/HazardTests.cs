@@ -76,8 +76,8 @@ public abstract class HazardTest : ArenaTest
 }
 
 /// <summary>
-/// Jobs 21-29 of JOBS.md: asteroids, warship, explosions, out of bounds, pause, achievements,
-/// leaderboard, analytics, background; one test each.
+/// The Arena's hazards and services: asteroids, warship, explosions, out of bounds, pause,
+/// achievements, leaderboard, analytics, background; one test each.
 /// </summary>
 public class HazardTests : HazardTest
 {
@@ -174,10 +174,10 @@ public class HazardTests : HazardTest
         Assert.False(Find<PauseSystem>().PauseMenu.activeSelf);
         Assert.True(settings.activeSelf);
         float frozen = Time.time;
-        var ship = ShipOf(0).transform.position;
+        var shipPosition = ShipOf(0).transform.position;
         Run(1f);
         Assert.Equal(frozen, Time.time);
-        Assert.Equal(ship, ShipOf(0).transform.position);
+        Assert.Equal(shipPosition, ShipOf(0).transform.position);
         Assert.Equal(Game.State.Paused, Game.instance.CurrentState);
         Assert.True(Find<PauseSystem>().PauseMenu.activeSelf);
         Assert.False(settings.activeSelf);
