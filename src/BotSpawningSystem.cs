@@ -103,9 +103,9 @@ public class BotSpawningSystem : MonoBehaviour
 
 	GameObject SpawnBotAt(Vector2 spawnPosition) {
 		Player player = _playerHandler.Players [0];
-		var usedShipScriptablObject = new List<ShipScriptableObject>();
-		usedShipScriptablObject.Add(player.ShipScriptableObject);
-		IEnumerable<ShipScriptableObject> unusedShipScriptableObjects = ShipScriptableObjects.Except(usedShipScriptablObject);
+		var usedShipScriptableObjects = new List<ShipScriptableObject>();
+		usedShipScriptableObjects.Add(player.ShipScriptableObject);
+		IEnumerable<ShipScriptableObject> unusedShipScriptableObjects = ShipScriptableObjects.Except(usedShipScriptableObjects);
 		// Bots never use the first player's ship. The index covers 0 to count − 1 of the remaining
 		// ships.
 		int randomShipScriptableObjectIndex = Random.Range(0, unusedShipScriptableObjects.Count());

@@ -121,8 +121,8 @@ public class ProgressCanvas : MonoBehaviour {
             _updateUnlockTextBoxes( currentUnlock );
             _endingXP = currentUnlock.Value;
             var setter = new DOSetter<float>( x => _currentIteratingXP = x );
-            var oldESize = _currentIteratingXP;
-            var tween = DOTween.To( setter, oldESize, _endingXP, 2.0f ).OnUpdate( _handleIteratingXPChange ).SetEase(
+            var startingXP = _currentIteratingXP;
+            var tween = DOTween.To( setter, startingXP, _endingXP, 2.0f ).OnUpdate( _handleIteratingXPChange ).SetEase(
                 Ease.OutQuart );
             // Each unlock pops up only after the bar reaches its XP value.
             yield return tween.WaitForCompletion();
@@ -135,8 +135,8 @@ public class ProgressCanvas : MonoBehaviour {
         _xpRequiredForNextLevel = _progressHandler.FindNextUnlock( _endingXP ).Value;
         XPToNextLevelLabelText.DOText( string.Format( "{0}", _endingXP ), 0.1f, false, ScrambleMode.Numerals );
         var _setter = new DOSetter<float>( x => _currentIteratingXP = x );
-        var _oldESize = _currentIteratingXP;
-        DOTween.To( _setter, _oldESize, _endingXP, 2.0f ).OnUpdate( _handleIteratingXPChange ).SetEase( Ease.InOutQuart );
+        var _startingXP = _currentIteratingXP;
+        DOTween.To( _setter, _startingXP, _endingXP, 2.0f ).OnUpdate( _handleIteratingXPChange ).SetEase( Ease.InOutQuart );
     }
 
     private void _handleIteratingXPChange() {
