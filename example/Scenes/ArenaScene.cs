@@ -78,8 +78,7 @@ namespace Example
             var clouds = Go("Cloud Particles").AddComponent<CloudParticlesConfig>();
             clouds.LitCloud = Particles("Lit Cloud", clouds.gameObject, true).gameObject;
 
-            var survivalArena = ArenaCanvases.Build(prefabs);
-            arena.SurvivalArenaCanvas = survivalArena;
+            arena.SurvivalArenaCanvas = ArenaCanvases.Build(prefabs);
             var bars = Go("Storm Bars");
             (storms.FlashingBarTopImage, storms.FlashingBarRightImage, storms.FlashingBarBottomImage, storms.FlashingBarLeftImage) =
                 (ArenaCanvases.Bar("Top", bars), ArenaCanvases.Bar("Right", bars), ArenaCanvases.Bar("Bottom", bars), ArenaCanvases.Bar("Left", bars));
